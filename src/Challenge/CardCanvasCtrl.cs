@@ -1,5 +1,4 @@
 using TELRIRIX.ProgLink.Common;
-using TELRIRIX.ProgLink.Global;
 using System;
 using System.Collections;
 using System.Collections.Generic;

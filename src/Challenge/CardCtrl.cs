@@ -1,4 +1,3 @@
-using TELRIRIX.ProgLink.Challenge.Traning;
 using TELRIRIX.ProgLink.Common;
 using UnityEngine;
 

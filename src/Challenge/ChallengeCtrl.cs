@@ -229,7 +229,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         ifInfos.Add(new ConditionsInfo(KotonohaIdManager.KotonohaId.IfVsSpider_OnBlueWeb));
                     }
                     else if (StageIdManager.NowStageLevel != StageIdManager.StageLevelEnum.Normal &&
-                        StageIdManager.NowStageLevel != StageIdManager.StageLevelEnum.Hard)
+                        StageIdManager.NowStageLevel != StageIdManager.StageLevelEnum.Addition)
                     {
                         isUnlockedIf = isGameCompleted;
                         ifInfos.Add(new ConditionsInfo(KotonohaIdManager.KotonohaId.IfVsSpider_OnRock));
@@ -279,7 +279,7 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -300,7 +300,7 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -343,7 +343,7 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -1041,10 +1041,10 @@ namespace TELRIRIX.ProgLink.Challenge
                     break;
             }
 
-            // The enemy plays its burst animation only when its HP has reached 0. Otherwise it
-            // waits.
-            challengeObjectsCtrl.AnimateIttoGeneral(isStageSucceeded ? ChallengePlayerCtrl.ActionId.StageClear : ChallengePlayerCtrl.ActionId.StageUnsucceeded);
-            challengeObjectsCtrl.AnimateEnemyGeneral(0 < challengeObjectsCtrl.EnemyHP ? ChallengeMonsterCtrl.ActionId.Wait : ChallengeMonsterCtrl.ActionId.CurrentAttackBurst);
+            // The enemy escapes (its virus bursts out) only when its HP has reached 0. Otherwise
+            // it plays its win.
+            challengeObjectsCtrl.AnimateIttoGeneral(isStageSucceeded ? ChallengePlayerCtrl.ActionId.Success : ChallengePlayerCtrl.ActionId.Failure);
+            challengeObjectsCtrl.AnimateEnemyGeneral(0 < challengeObjectsCtrl.EnemyHP ? ChallengeMonsterCtrl.ActionId.Win : ChallengeMonsterCtrl.ActionId.Escape);
 
             if (isStageSucceeded)
             {

@@ -23,7 +23,7 @@ namespace TELRIRIX.ProgLink.Challenge
 		/// <summary>
 		/// ダメージ
 		/// </summary>
-		public void PlayDamage(float waitTime)
+		public void PlayDamage(float waitTime = 0)
 		{
 			PlayOneShot(clipDamage, waitTime);
 		}
@@ -31,7 +31,7 @@ namespace TELRIRIX.ProgLink.Challenge
 		/// <summary>
 		/// ペンギンの咆哮
 		/// </summary>
-		public void PlayPenguinRoar(float waitTime)
+		public void PlayPenguinRoar(float waitTime = 0)
 		{
 			PlayOneShot(clipPenguinRoar, waitTime);
 		}

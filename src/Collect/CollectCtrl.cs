@@ -1381,7 +1381,7 @@ namespace TELRIRIX.ProgLink.Collect
 		protected override void PlayResultAnimation(bool isStageSucceeded)
 		{
 			// 勝敗アニメーション
-			collectObjectsCtrl.Play(isStageSucceeded ? CollectPlayerCtrl.ActionId.Win : CollectPlayerCtrl.ActionId.Lose, "");
+			collectObjectsCtrl.Play(isStageSucceeded ? CollectPlayerCtrl.ActionId.Success : CollectPlayerCtrl.ActionId.Failure, "");
 
 			// リンクルメッセージ
 			string stageName = StageIdManager.GetStageName(StageIdManager.NowStageId);

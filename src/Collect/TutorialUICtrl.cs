@@ -32,7 +32,7 @@ namespace TELRIRIX.ProgLink.Collect
             CancelInvoke("GoNextPage");
 
             // Outside Stage1 the page only closes and the chain stops.
-            if(StageIdManager.NowStageId == StageIdManager.StageEnum.Stage1 && objNextPage != null)
+            if(StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1 && objNextPage != null)
             {
                 objNextPage.SetActive(true);
             }
@@ -105,7 +105,7 @@ namespace TELRIRIX.ProgLink.Collect
 
         public void FocusOnUI(TutorialPageId pageId)
         {
-            if(StageIdManager.NowStageId != StageIdManager.StageEnum.Stage1)
+            if(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1)
             {
                 return;
             }

@@ -124,7 +124,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             listKotonohaOrder.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Order, KotonohaIdManager.KotonohaId.PickUpRedFruit));
                             listKotonohaOrder.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Order, KotonohaIdManager.KotonohaId.PickUpBlueFruit));
                             listKotonohaOrder.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Order, KotonohaIdManager.KotonohaId.PickUp1Fruit));
@@ -192,7 +192,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -253,7 +253,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -275,7 +275,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
 
                         case StageIdManager.StageLevelEnum.Special:
@@ -312,7 +312,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
                         case StageIdManager.StageLevelEnum.Special:
                             enableFunction = true;
@@ -329,7 +329,7 @@ namespace TELRIRIX.ProgLink.Combine
                     switch (StageIdManager.NowStageLevel)
                     {
                         case StageIdManager.StageLevelEnum.Normal:
-                        case StageIdManager.StageLevelEnum.Hard:
+                        case StageIdManager.StageLevelEnum.Addition:
                             break;
                         case StageIdManager.StageLevelEnum.Special:
                             enableFunction = true;
@@ -739,7 +739,7 @@ namespace TELRIRIX.ProgLink.Combine
         /// </summary>
         protected override void PlayResultAnimation(bool isStageSucceeded)
         {
-            CombinePlayerCtrl.ActionId actionId = isStageSucceeded ? CombinePlayerCtrl.ActionId.Happy : CombinePlayerCtrl.ActionId.Disappoint;
+            CombinePlayerCtrl.ActionId actionId = isStageSucceeded ? CombinePlayerCtrl.ActionId.Success : CombinePlayerCtrl.ActionId.Failure;
             combineObjectsCtrl.Play(actionId, "");
             combineObjectsCtrl.InitFilterUnitCtrl();
             isFirstPlay = true;

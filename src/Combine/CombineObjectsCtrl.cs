@@ -169,7 +169,7 @@ namespace TELRIRIX.ProgLink.Combine
                 this.makingUnitCtrl.MoveItemToMakingUnit(nowFirstObj, makingUnitType);
             }
 
-            if (makingUnitType == MakingUnitCtrl.MakingUnitType.TypeA)
+            if (makingUnitType == MakingUnitCtrl.MakingUnitType.Sword)
             {
                 combinePlayerCtrl.Play(CombinePlayerCtrl.ActionId.PutLeft, orderName, !isExisteObj);
             }

@@ -131,7 +131,7 @@ namespace TELRIRIX.ProgLink.Combine
         {
             // Each fruit is placed at sibling index 999, past the end of the row, so it is
             // appended and the array order is kept.
-            FruitInfo[] fruitInfoArr = FruitIdManager.GetFruitsInfo();
+            List<FruitInfo> fruitInfoArr = FruitIdManager.GetFruitsInfo();
 
             foreach (FruitInfo info in fruitInfoArr)
             {

@@ -118,7 +118,7 @@ namespace TELRIRIX.ProgLink.Common
                     continue;
 
                 foreach (StageIdManager.StageLevelEnum stageLevel in Enum.GetValues(typeof(StageIdManager.StageLevelEnum))) {
-                    if (stageLevel == StageIdManager.StageLevelEnum.Level_None)
+                    if (stageLevel == StageIdManager.StageLevelEnum.None)
                         continue;
 
                     KotonohaExportData kotonohaExportData = new KotonohaExportData();

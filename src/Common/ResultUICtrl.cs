@@ -39,7 +39,7 @@ namespace TELRIRIX.ProgLink.Common
             StartCoroutine(Coroutine(0.5f, () => {
                 // On the Tutorial stage a win goes back to StageSelect instead of returning to the
                 // stage, so the panel is left locked.
-                if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial)
+                if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
                 {
                     SceneManager.LoadScene("StageSelect");
                 }

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 using TELRIRIX.ProgLink.ProgramForm;
-using TELRIRIX.ProgLink.KotonohaStep;
 
 namespace TELRIRIX.ProgLink.Common
 {
@@ -112,7 +111,7 @@ namespace TELRIRIX.ProgLink.Common
                 // Each non-Step start block gets an end block inserted at i + blockSize. Example:
                 // [Loop(blockSize 2), A] becomes [Loop, A, LoopEnd]. Inserted end blocks are
                 // visited later but skipped, because isEndBlock is true.
-                if (stepDataList[i].kotonohaType != KotonohaIdManager.KotonohaType.Step && stepDataList[i].isEndBlock == false)
+                if (stepDataList[i].kotonohaType != KotonohaIdManager.KotonohaType.Order && stepDataList[i].isEndBlock == false)
                 {
                     int move = stepDataList[i].blockSize;
                     // A Loop end jumps to its blockSize (see GetNextStepIndex). That is why the
@@ -121,7 +120,7 @@ namespace TELRIRIX.ProgLink.Common
                     ++count;
                     for (int j = i + 1; j < (i + move); ++j)
                     {
-                        if (stepDataList[j].kotonohaType != KotonohaIdManager.KotonohaType.Step && stepDataList[i].isEndBlock == false)
+                        if (stepDataList[j].kotonohaType != KotonohaIdManager.KotonohaType.Order && stepDataList[i].isEndBlock == false)
                         {
                             // The start block's span grows for each nested start block inside it,
                             // because their end blocks are inserted inside its range later.
@@ -302,7 +301,7 @@ namespace TELRIRIX.ProgLink.Common
                 // 枠に何ステップ目か表記
                 stageUIBaseCtrl.HighlightStep(stepData.hashCode, stepData.isEndBlock);
 
-                if (stepData.kotonohaType == KotonohaIdManager.KotonohaType.Step)
+                if (stepData.kotonohaType == KotonohaIdManager.KotonohaType.Order)
                 {
                     // Only Step entries set the wait. Blocks and end blocks run back to back on
                     // consecutive frames.
@@ -394,7 +393,7 @@ namespace TELRIRIX.ProgLink.Common
             }
             else
             {
-                if (stepData.kotonohaType == KotonohaIdManager.KotonohaType.Step)
+                if (stepData.kotonohaType == KotonohaIdManager.KotonohaType.Order)
                 {
                     if (IsFunctionCall(stepData))
                     {

@@ -109,12 +109,12 @@ namespace TELRIRIX.ProgLink.Common
 			GameObject obj = UnityEngine.Object.Instantiate(prefabSceneSwitchFader, base.transform);
 			SceneSwitchFaderCtrl component = obj.GetComponent<SceneSwitchFaderCtrl>();
 			component.StartFadeIn(0.5f, "");
-			objBackButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Tutorial);
-			objLinkleButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Tutorial);
+			objBackButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1);
+			objLinkleButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1);
 			ResetUI();
 			// The tutorial and Demo_1 show only the stage name; every other stage adds the level
 			// name on a second line.
-			if (StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Tutorial && StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Demo_1)
+			if (StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1 && StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Demo_1)
 			{
 				tmprStageName.Text = StageIdManager.GetStageName(StageIdManager.NowStageId) + Environment.NewLine + StageIdManager.GetLevelName(StageIdManager.NowStageLevel);
 			}
@@ -122,7 +122,7 @@ namespace TELRIRIX.ProgLink.Common
 			{
 				tmprStageName.Text = StageIdManager.GetStageName(StageIdManager.NowStageId);
 			}
-			objLinkleButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Stage_Tutorial);
+			objLinkleButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1);
 			StopLinkleBeat();
 			bool active = false;
 			// The bonus stage button appears only on 2_1 or 3_1 at Normal level once that stage is
@@ -159,7 +159,7 @@ namespace TELRIRIX.ProgLink.Common
 				_programFormCtrl = gameObject.GetComponent<ProgramForm.ProgramFormCtrl>();
 				_programFormCtrl.stageUICtrl = this;
 			}
-			if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_Tutorial)
+			if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
 			{
 				_tutorialUICtrl = base.transform.parent.Find("TutorialUI").GetComponent<Collect.TutorialUICtrl>();
 				_tutorialUICtrl.FocusOnUI(Collect.TutorialUICtrl.TutorialPageId.PanelEx00);
@@ -202,7 +202,7 @@ namespace TELRIRIX.ProgLink.Common
 			// Shows a copy of the editor's assembled program, with raycasts off so the copy is
 			// display only.
 			GameObject obj = UnityEngine.Object.Instantiate(_programFormCtrl.assembleRootCtrl.gameObject, scrollRect.content);
-			obj.GetComponent<ProgramForm.AssembleRootCtrl>().SetRaycastCanvasGroup(isActive: false);
+			obj.GetComponent<ProgramForm.AssembleRootCtrl>().SetRaycastCanvasGroup(isRaycast: false);
 			obj.GetComponent<VerticalLayoutGroup>().padding = new RectOffset(0, 0, 0, 0);
 			_programList = obj;
 			// Layout is rebuilt now so HighlightStep reads current item positions.
@@ -349,7 +349,7 @@ namespace TELRIRIX.ProgLink.Common
 			Input.multiTouchEnabled = false;
 			stageCtrl.CallInitSub();
 			ShowProgramForm();
-			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_Tutorial)
+			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
 			{
 				_tutorialUICtrl.FocusOnUI(Collect.TutorialUICtrl.TutorialPageId.PanelEx02);
 			}
@@ -370,7 +370,7 @@ namespace TELRIRIX.ProgLink.Common
 			fastButtonCtrl.InitTimeScale();
 			if (stageCtrl != null)
 			{
-				stageCtrl.Stop(flg: false);
+				stageCtrl.Stop(isInitialize: false);
 			}
 			Input.multiTouchEnabled = false;
 			_programFormCtrl.gameObject.SetActive(value: true);
@@ -385,7 +385,7 @@ namespace TELRIRIX.ProgLink.Common
 			{
 				stageCtrl.Play();
 			}
-			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_Tutorial)
+			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
 			{
 				_tutorialUICtrl.FocusOnUI(Collect.TutorialUICtrl.TutorialPageId.PanelEx08);
 			}
@@ -408,7 +408,7 @@ namespace TELRIRIX.ProgLink.Common
 			StopLinkleBeat();
 			if (stageCtrl != null)
 			{
-				stageCtrl.Stop(flg: true);
+				stageCtrl.Stop(isInitialize: true);
 			}
 		}
 
@@ -490,7 +490,7 @@ namespace TELRIRIX.ProgLink.Common
 			{
 				animatorLinkleButton.Play("LinkleBeat");
 			}
-			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_Tutorial)
+			if (_tutorialUICtrl != null && StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
 			{
 				_tutorialUICtrl.ShowCloseButton();
 			}

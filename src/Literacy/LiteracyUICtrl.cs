@@ -4,7 +4,6 @@ using System.Collections;
 using System;
 using TMPro;
 using TELRIRIX.ProgLink.Common;
-using TELRIRIX.ProgLink.Entity.DataModel;
 using Ricimi;
 
 namespace TELRIRIX.ProgLink.Literacy {

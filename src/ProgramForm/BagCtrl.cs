@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using TELRIRIX.ProgLink.Common;
 using static TELRIRIX.ProgLink.Common.KotonohaIdManager;
 
 namespace TELRIRIX.ProgLink.ProgramForm

@@ -48,7 +48,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
         {
             startPosition = transform.localPosition;
             
-            if (StageIdManager.NowStageId == StageIdManager.StageId.Stage1_2)
+            if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
             {
                 _tutorialUICtrl = TutorialUICtrl.instance;
             }

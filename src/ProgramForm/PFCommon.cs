@@ -71,7 +71,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
         /// difference is truncated to int, so items less than one unit apart compare equal. A
         /// ProgramForm-tagged parent is left untouched.
         /// </summary>
-        public static void SortStepItem(Transform trans, int startIndex)
+        public static void SortStepItem(Transform trans, int startIndex = 0)
         {
             if (trans.CompareTag("ProgramForm"))
             {

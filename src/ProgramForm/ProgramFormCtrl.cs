@@ -483,7 +483,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
         public List<ConditionsInfo> ConditionsInfo;
         public bool IsUse;
 
-        public KotonohaInfo(KotonohaIdManager.KotonohaType kotonohaType, KotonohaIdManager.KotonohaId kotonohaId, List<ConditionsInfo> conditionsInfo, bool isUse)
+        public KotonohaInfo(KotonohaIdManager.KotonohaType kotonohaType, KotonohaIdManager.KotonohaId kotonohaId, List<ConditionsInfo> conditionsInfo = null, bool isUse = true)
         {
             Type = kotonohaType;
             Id = kotonohaId;

@@ -21,7 +21,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
             [SerializeField] private TextMeshProUGUI tmpTitle;    // タイトル
 
             public string Title {
-                set { tmpTitle.text = value.RemoveNewLine(); }
+                set { tmpTitle.text = ProgLinkCommon.RemoveNewLine(value); }
             }
 
             [HideInInspector]

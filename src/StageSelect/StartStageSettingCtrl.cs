@@ -193,7 +193,7 @@ namespace TELRIRIX.ProgLink.StageSelect {
         {
             // If the confirmation arrives before any button was chosen, stageIndex is still -1.
             StageIdManager.SetStartStage(stageIndex);
-            StageSelectUICtrl.instance.PlayLinkleBeat(isFirst: false);
+            StageSelectUICtrl.instance.PlayLinkleBeat(isOn: false);
 
             // When called here soon after the alert button press, the half-second lock may still
             // be active, and the popup then stays open.
