@@ -18,6 +18,9 @@ namespace UnityEngine
 
         private static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>();
         internal static readonly List<GameObject> SceneObjects = new List<GameObject>();
+
+        /// <summary>The roots of the loaded scene, in the order they were made (the host's view).</summary>
+        public static IEnumerable<GameObject> Roots => SceneObjects.Where(g => g.transform.parent == null).ToList();
         private static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         private static readonly List<(MonoBehaviour owner, string method, float at)> Invokes = new List<(MonoBehaviour, string, float)>();
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();

@@ -150,7 +150,8 @@ namespace UnityEngine
     /// <summary>
     /// Public fields and [SerializeField] private fields only, no properties; enums as integers;
     /// objects made without running a constructor when there is no parameterless one. An object
-    /// text read into a list gives an empty list, and "" gives null.
+    /// text read into a list gives an empty list, "" gives null, and text that is not JSON throws
+    /// ArgumentException.
     /// </summary>
     public static class JsonUtility
     {
@@ -197,7 +198,14 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return default;
             if (typeof(IList).IsAssignableFrom(typeof(T)) && json.TrimStart().StartsWith("{")) return Activator.CreateInstance<T>();
-            return JsonConvert.DeserializeObject<T>(json, Settings);
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(json, Settings);
+            }
+            catch (JsonException e)
+            {
+                throw new ArgumentException("JSON parse error: " + e.Message, e);
+            }
         }
     }
 }

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Ricimi;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace ProgLinkHost
+{
+    /// <summary>
+    /// Does the engine's part for a player: loads the first scene and turns typed commands into
+    /// input, one a line:
+    ///   click NAME          press the button or toggle on the active object so named
+    ///   type NAME TEXT      set the text of an input field, or pick a dropdown option by its text
+    ///   drag NAME TARGET    begin-drag NAME, drag it over TARGET and drop it there
+    ///   wait SECONDS        run the frames of that much game time
+    ///   show                print the scene name, every active text and the active buttons
+    ///   quit                end the run
+    /// Each command is followed by one frame.
+    /// </summary>
+    public static class Host
+    {
+        private static bool _registered;
+
+        public static void Start(string scene)
+        {
+            if (!_registered)
+            {
+                Scenes.Register();
+                _registered = true;
+            }
+            EngineLoop.LoadScene(scene);
+            EngineLoop.RunFrames(1);
+        }
+
+        public static void Quit() => EngineLoop.Quit();
+
+        /// <summary>Runs one command line; false once the run should end.</summary>
+        public static bool Do(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit":
+                        return false;
+                    case "show":
+                        Console.Write(Show());
+                        break;
+                    case "wait":
+                        EngineLoop.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        return true;
+                    case "click":
+                        Click(words[1]);
+                        break;
+                    case "type":
+                        Type(words[1], words.Length > 2 ? words[2] : "");
+                        break;
+                    case "drag":
+                        Drag(words[1], words[2]);
+                        break;
+                    default:
+                        Console.WriteLine("unknown command: " + words[0]);
+                        return true;
+                }
+            }
+            catch (Exception e) when (e is HostException || e is IndexOutOfRangeException || e is FormatException)
+            {
+                Console.WriteLine(e is HostException ? e.Message : "usage: click NAME | type NAME TEXT | drag NAME TARGET | wait SECONDS | show | quit");
+                return true;
+            }
+            EngineLoop.RunFrames(1);
+            return true;
+        }
+
+        private sealed class HostException : Exception
+        {
+            public HostException(string message) : base(message)
+            {
+            }
+        }
+
+        /// <summary>Every active object in drawing order (parents before children, siblings in order).</summary>
+        public static IEnumerable<GameObject> ActiveObjects()
+        {
+            IEnumerable<GameObject> Walk(Transform t)
+            {
+                if (!t.gameObject.activeSelf) yield break;
+                yield return t.gameObject;
+                foreach (Transform child in t)
+                    foreach (GameObject g in Walk(child)) yield return g;
+            }
+            return EngineLoop.Roots.SelectMany(r => Walk(r.transform)).ToList();
+        }
+
+        /// <summary>The active object so named; the last made wins, as it is drawn on top.</summary>
+        public static GameObject Find(string name)
+        {
+            return ActiveObjects().LastOrDefault(g => g.name == name) ?? throw new HostException("no active object named " + name);
+        }
+
+        private static bool Interactable(GameObject g)
+        {
+            for (Transform t = g.transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && !group.interactable) return false;
+            }
+            return true;
+        }
+
+        public static void Click(string name)
+        {
+            GameObject g = Find(name);
+            var pointer = new PointerEventData(EventSystem.current) { position = g.transform.position };
+            Input.mousePosition = g.transform.position;
+            ExecuteEvents.Execute(g, pointer, ExecuteEvents.pointerDownHandler);
+            Button button = g.GetComponent<Button>();
+            AnimatedButton animated = g.GetComponent<AnimatedButton>();
+            Toggle toggle = g.GetComponent<Toggle>();
+            bool canPress = Interactable(g) && (button == null || button.interactable) && (animated == null || animated.interactable) && (toggle == null || toggle.interactable);
+            if (button == null && animated == null && toggle == null) throw new HostException(name + " is not a button or toggle");
+            if (!canPress) throw new HostException(name + " is not interactable");
+            if (toggle != null) toggle.isOn = !toggle.isOn;
+            button?.onClick.Invoke();
+            animated?.onClick.Invoke();
+        }
+
+        public static void Type(string name, string text)
+        {
+            GameObject g = Find(name);
+            InputField input = g.GetComponent<InputField>();
+            TMP_Dropdown dropdown = g.GetComponent<TMP_Dropdown>();
+            Slider slider = g.GetComponent<Slider>();
+            if (!Interactable(g) || (input != null && !input.interactable) || (dropdown != null && !dropdown.interactable)) throw new HostException(name + " is not interactable");
+            if (input != null) input.text = text;
+            else if (slider != null) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            else if (dropdown != null)
+            {
+                int index = dropdown.options.FindIndex(o => o == text || TMProRubyUtil.GetExpandText(o) == text);
+                if (index < 0) index = int.TryParse(text, out int i) ? i : throw new HostException("no option " + text);
+                dropdown.value = index;
+            }
+            else throw new HostException(name + " takes no text");
+        }
+
+        private static T Handler<T>(GameObject g) where T : class
+        {
+            for (Transform t = g.transform; t != null; t = t.parent)
+            {
+                T handler = t.GetComponent<T>();
+                if (handler != null && (!(handler is Behaviour b) || b.isActiveAndEnabled)) return handler;
+            }
+            return null;
+        }
+
+        public static void Drag(string name, string target)
+        {
+            GameObject g = Find(name);
+            Vector2 to = Find(target).transform.position;
+            var pointer = new PointerEventData(EventSystem.current) { position = g.transform.position };
+            Input.mousePosition = pointer.position;
+            Input.mouseButton = true;
+            ExecuteEvents.Execute(g, pointer, ExecuteEvents.pointerDownHandler);
+            Handler<IBeginDragHandler>(g)?.OnBeginDrag(pointer);
+            EngineLoop.RunFrames(1);
+            pointer.position = to;
+            Input.mousePosition = to;
+            Handler<IDragHandler>(g)?.OnDrag(pointer);
+            EngineLoop.RunFrames(1);
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(pointer, hits);
+            if (hits.Count > 0) Handler<IDropHandler>(hits[0].gameObject)?.OnDrop(pointer);
+            if (g) Handler<IEndDragHandler>(g)?.OnEndDrag(pointer);
+            Input.mouseButton = false;
+        }
+
+        /// <summary>The scene name, then each active text as "name: text" (ruby expanded), then the active buttons.</summary>
+        public static string Show()
+        {
+            var text = new StringBuilder("scene: " + EngineLoop.SceneName + "\n");
+            var buttons = new List<string>();
+            foreach (GameObject g in ActiveObjects())
+            {
+                string shown = g.GetComponent<InputField>()?.text ?? g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text
+                    ?? g.GetComponent<TextMesh>()?.text ?? g.GetComponent<TextMeshProRuby>()?.Text;
+                if (!string.IsNullOrEmpty(shown))
+                    text.Append(g.name).Append(": ").Append(TMProRubyUtil.GetExpandText(shown).Replace("\n", "\n  ")).Append('\n');
+                if (g.GetComponent<Button>() != null || g.GetComponent<AnimatedButton>() != null || g.GetComponent<Toggle>() != null)
+                    buttons.Add(g.name + (Interactable(g) ? "" : " (locked)"));
+            }
+            if (buttons.Count > 0) text.Append("buttons: ").Append(string.Join(", ", buttons)).Append('\n');
+            return text.ToString();
+        }
+    }
+}
