@@ -36,6 +36,10 @@ namespace TELRIRIX.ProgLink.Literacy {
         [SerializeField] private TextMeshProRuby tmprCounter;
         public PanelResultCtrl panelResultCtrl;
         private int _score = 0;
+        /// <summary>
+        /// 各問題の正誤（OnAnswerButtonで判定した結果）
+        /// </summary>
+        private bool[] _isRightAnswers = new bool[0];
 
         public LiteracyCtrl literacyCtrl;
         public TMPJudgmentCtrl tmpJudgmentCtrl;
@@ -95,10 +99,15 @@ namespace TELRIRIX.ProgLink.Literacy {
 
         public void SetQuestion(List<QuestionData> questionDataList) {
             _questionDataList = questionDataList;
+            _isRightAnswers = new bool[questionDataList.Count];
         }
 
         public List<QuestionData> GetQuestion() {
             return _questionDataList;
+        }
+
+        public bool IsRightAnswer(int index) {
+            return _isRightAnswers[index];
         }
 
         // 開始ボタンが押された時
@@ -142,6 +151,7 @@ namespace TELRIRIX.ProgLink.Literacy {
                 panelAnswerCtrl.ShowAnswerO(_questionDataList[_questionIndex].rightAnswer);
                 GetComponent<AudioSource>().PlayOneShot(clipO);
                 _score++;
+                _isRightAnswers[_questionIndex] = true;
                 literacyCtrl.PlayAnimationRightAnswer();
                 tmpJudgmentCtrl.ShowCorrectAnswer(true);
             }

@@ -33,7 +33,7 @@ namespace TELRIRIX.ProgLink.Literacy
             for (int i = 0; i < listQuestionData.Count; i++)
             {
                 var obj = Instantiate(prefabPanelResultCell, transform).GetComponent<PanelResultCellCtrl>();
-                obj.SetJudgement(i, (i % 3 != 0), listQuestionData[i], panelResultCtrl);
+                obj.SetJudgement(i, literacyUICtrl.IsRightAnswer(i), listQuestionData[i], panelResultCtrl);
             }
         }
     }

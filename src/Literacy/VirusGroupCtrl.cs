@@ -95,10 +95,13 @@ namespace TELRIRIX.ProgLink.Literacy
             StartCoroutine(Coroutine(1.0f, () =>
             {
                 // The target is chosen once so the smoke, hit effect and removal all use the same
-                // child.
-                var rand = Random.Range(0, transform.childCount - 1);
+                // child. Only the viruses are candidates, not the effects made under this transform.
+                var viruses = new System.Collections.Generic.List<Transform>();
+                foreach (Transform child in transform)
+                    if (child.GetComponent<Common.NewVirusCtrl>() != null) viruses.Add(child);
+                var target = viruses[Random.Range(0, viruses.Count)];
                 var obj1 = Instantiate(prefabEffect01, transform);
-                var pos = transform.GetChild(rand).position;
+                var pos = target.position;
                 // The effect is placed two units in front of the group on z so it renders over the
                 // viruses.
                 pos.z = transform.position.z - 2f;
@@ -118,7 +121,7 @@ namespace TELRIRIX.ProgLink.Literacy
                     }
                     else
                     {
-                        Destroy(transform.GetChild(rand).gameObject);
+                        Destroy(target.gameObject);
                     }
                 }));
             }));

@@ -19,17 +19,18 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string method;
+            public string argument;
         }
 
         [SerializeField] private List<PersistentCall> calls = new List<PersistentCall>();
 
-        /// <summary>The stand-in's own: what the editor does when a handler is chosen in the inspector.</summary>
-        public void AddPersistentListener(Object target, string method) => calls.Add(new PersistentCall { target = target, method = method });
+        /// <summary>The stand-in's own: what the editor does when a handler (and its fixed argument, if any) is chosen in the inspector.</summary>
+        public void AddPersistentListener(Object target, string method, string argument = null) => calls.Add(new PersistentCall { target = target, method = method, argument = argument });
 
         protected void InvokePersistent(object argument)
         {
             foreach (PersistentCall call in calls.ToList())
-                if (call.target) EngineLoop.CallMethod(call.target, call.method, argument);
+                if (call.target) EngineLoop.CallMethod(call.target, call.method, call.argument ?? argument);
         }
     }
 
