@@ -115,6 +115,13 @@ namespace ProgLinkHost
             return true;
         }
 
+        /// <summary>A press reaches it: its groups, its button or toggle, and its own graphic take input.</summary>
+        private static bool Pressable(GameObject g)
+        {
+            return Interactable(g) && (g.GetComponent<Selectable>()?.interactable ?? true) && (g.GetComponent<AnimatedButton>()?.interactable ?? true)
+                && (g.GetComponent<Graphic>()?.raycastTarget ?? true);
+        }
+
         public static void Click(string name)
         {
             GameObject g = Find(name);
@@ -124,9 +131,8 @@ namespace ProgLinkHost
             Button button = g.GetComponent<Button>();
             AnimatedButton animated = g.GetComponent<AnimatedButton>();
             Toggle toggle = g.GetComponent<Toggle>();
-            bool canPress = Interactable(g) && (button == null || button.interactable) && (animated == null || animated.interactable) && (toggle == null || toggle.interactable);
             if (button == null && animated == null && toggle == null) throw new HostException(name + " is not a button or toggle");
-            if (!canPress) throw new HostException(name + " is not interactable");
+            if (!Pressable(g)) throw new HostException(name + " is not interactable");
             if (toggle != null) toggle.isOn = !toggle.isOn;
             button?.onClick.Invoke();
             animated?.onClick.Invoke();
@@ -193,7 +199,7 @@ namespace ProgLinkHost
                 if (!string.IsNullOrEmpty(shown))
                     text.Append(g.name).Append(": ").Append(TMProRubyUtil.GetExpandText(shown).Replace("\n", "\n  ")).Append('\n');
                 if (g.GetComponent<Button>() != null || g.GetComponent<AnimatedButton>() != null || g.GetComponent<Toggle>() != null)
-                    buttons.Add(g.name + (Interactable(g) ? "" : " (locked)"));
+                    buttons.Add(g.name + (Pressable(g) ? "" : " (locked)"));
             }
             if (buttons.Count > 0) text.Append("buttons: ").Append(string.Join(", ", buttons)).Append('\n');
             return text.ToString();

@@ -1,5 +1,5 @@
-// Stand-in for the engine's UnityEvent. Persistent calls (a target object and a method name, as
-// the editor stores them) are copied by Instantiate and re-pointed inside the copy; listeners
+// Stand-in for the engine's UnityEvent. Persistent calls (a target object, a method name and an optional fixed
+// argument, as the editor stores them) are copied by Instantiate and re-pointed inside the copy; listeners
 // added at run time are not.
 using System;
 using System.Collections.Generic;
@@ -19,17 +19,18 @@ namespace UnityEngine.Events
         {
             public Object target;
             public string method;
+            public string argument;
         }
 
         [SerializeField] private List<PersistentCall> calls = new List<PersistentCall>();
 
-        /// <summary>The stand-in's own: what the editor does when a handler is chosen in the inspector.</summary>
-        public void AddPersistentListener(Object target, string method) => calls.Add(new PersistentCall { target = target, method = method });
+        /// <summary>The stand-in's own: what the editor does when a handler is chosen in the inspector (with its fixed argument, if any).</summary>
+        public void AddPersistentListener(Object target, string method, string argument = null) => calls.Add(new PersistentCall { target = target, method = method, argument = argument });
 
         protected void InvokePersistent(object argument)
         {
             foreach (PersistentCall call in calls.ToList())
-                if (call.target) EngineLoop.CallMethod(call.target, call.method, argument);
+                if (call.target) EngineLoop.CallMethod(call.target, call.method, call.argument ?? argument);
         }
     }
 
