@@ -1,7 +1,6 @@
 // Stand-in for the engine's UnityEvent. Persistent calls (a target object, a method name and an
 // optional fixed argument, as the editor stores them) are copied by Instantiate and re-pointed
-// inside the copy; listeners
-// added at run time are not.
+// inside the copy; listeners added at run time are not.
 using System;
 using System.Collections.Generic;
 using System.Linq;
