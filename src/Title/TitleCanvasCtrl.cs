@@ -182,8 +182,8 @@ namespace TELRIRIX.ProgLink.Title
                     if (0 <= SaveDataManager.GetEmptyPlayerID()) {
                         // 新規作成する
                         overridePlayerId = -1;
-                        // overridePlayerId is reset to -1 first, so CallImportFunction takes the
-                        // typed name and Import picks the first empty slot.
+                        // overridePlayerId is reset to -1 first, so Import picks the first empty
+                        // slot.
                         CallImportFunction();
 
                         // プレイヤー選択画面を表示する
@@ -249,12 +249,9 @@ namespace TELRIRIX.ProgLink.Title
         //---------------------------------------------
         private void CallImportFunction() {
             // 名前を決定する
-            string playerName = "";
-            // Only a new slot gets the typed name; when overwriting, an empty name is passed along
-            // with the existing player's index.
-            if (overridePlayerId < 0) {
-                playerName = inputFieldName.text;
-            }
+            // A new slot and an overwritten one both take the typed name, so no two slots end with
+            // the same name.
+            string playerName = inputFieldName.text;
 
             // インポートしてプレイヤー選択にする
             playersListCanvasCtrl.Import(overridePlayerId, playerName);
