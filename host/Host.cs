@@ -18,7 +18,7 @@ namespace ProgLinkHost
     ///   type NAME TEXT      set the text of an input field, or pick a dropdown option by its text
     ///   drag NAME TARGET    begin-drag NAME, drag it over TARGET and drop it there
     ///   wait SECONDS        run the frames of that much game time
-    ///   show                print the scene name, every active text and the active buttons
+    ///   show                print the scene name, every active text, the active buttons and what can be dragged
     ///   quit                end the run
     /// Each command is followed by one frame.
     /// </summary>
@@ -99,10 +99,27 @@ namespace ProgLinkHost
             return EngineLoop.Roots.SelectMany(r => Walk(r.transform)).ToList();
         }
 
-        /// <summary>The active object so named; the last made wins, as it is drawn on top.</summary>
+        /// <summary>
+        /// The active object so named; the last made wins, as it is drawn on top. "NAME#2" takes the
+        /// second so named in drawing order; "OUTER/NAME" looks for NAME inside OUTER.
+        /// </summary>
         public static GameObject Find(string name)
         {
-            return ActiveObjects().LastOrDefault(g => g.name == name) ?? throw new HostException("no active object named " + name);
+            bool Inside(GameObject g, GameObject outer)
+            {
+                for (Transform t = g.transform.parent; t != null; t = t.parent)
+                    if (t.gameObject == outer) return true;
+                return outer == null;
+            }
+            GameObject found = null;
+            foreach (string part in name.Split('/'))
+            {
+                string[] p = part.Split('#');
+                List<GameObject> named = ActiveObjects().Where(g => g.name == p[0] && Inside(g, found)).ToList();
+                found = (p.Length > 1 && int.TryParse(p[1], out int n) ? named.ElementAtOrDefault(n - 1) : named.LastOrDefault())
+                    ?? throw new HostException("no active object named " + name);
+            }
+            return found;
         }
 
         private static bool Interactable(GameObject g)
@@ -181,21 +198,25 @@ namespace ProgLinkHost
             Input.mouseButton = false;
         }
 
-        /// <summary>The scene name, then each active text as "name: text" (ruby expanded), then the active buttons.</summary>
+        /// <summary>The scene name, then each active text as "name: text" (ruby expanded), then the active buttons and what can be dragged.</summary>
         public static string Show()
         {
             var text = new StringBuilder("scene: " + EngineLoop.SceneName + "\n");
             var buttons = new List<string>();
+            var draggable = new List<string>();
             foreach (GameObject g in ActiveObjects())
             {
+                if (g.GetComponent<IBeginDragHandler>() is Behaviour drag && !(drag is ScrollRect) && drag.enabled) draggable.Add(g.name);
+                TMP_Dropdown dropdown = g.GetComponent<TMP_Dropdown>();
                 string shown = g.GetComponent<InputField>()?.text ?? g.GetComponent<Text>()?.text ?? g.GetComponent<TMP_Text>()?.text
-                    ?? g.GetComponent<TextMesh>()?.text ?? g.GetComponent<TextMeshProRuby>()?.Text;
+                    ?? g.GetComponent<TextMesh>()?.text ?? g.GetComponent<TextMeshProRuby>()?.Text ?? dropdown?.options.ElementAtOrDefault(dropdown.value);
                 if (!string.IsNullOrEmpty(shown))
                     text.Append(g.name).Append(": ").Append(TMProRubyUtil.GetExpandText(shown).Replace("\n", "\n  ")).Append('\n');
                 if (g.GetComponent<Button>() != null || g.GetComponent<AnimatedButton>() != null || g.GetComponent<Toggle>() != null)
                     buttons.Add(g.name + (Interactable(g) ? "" : " (locked)"));
             }
             if (buttons.Count > 0) text.Append("buttons: ").Append(string.Join(", ", buttons)).Append('\n');
+            if (draggable.Count > 0) text.Append("draggable: ").Append(string.Join(", ", draggable)).Append('\n');
             return text.ToString();
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the engine's UI kit: graphics keep what is set and draw nothing; setting
 // Toggle.isOn, Slider.value and InputField.text fires onValueChanged; a ToggleGroup keeps one
-// toggle on unless it allows switching off; Selectable.interactable is what blocks a press.
+// toggle on unless it allows switching off; Selectable.interactable is what blocks a press; a
+// VerticalLayoutGroup stacks its children.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -206,10 +207,38 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
+        public float spacing;
     }
 
+    /// <summary>
+    /// Stacks its active children down from its top edge (centred between the side paddings) and
+    /// fits its height to them, keeping its top edge, as with a ContentSizeFitter. The stand-in
+    /// lays out at the end of every frame and in Canvas.ForceUpdateCanvases, inner groups first.
+    /// </summary>
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
+        internal static void LayoutAll()
+        {
+            foreach (GameObject root in EngineLoop.Roots) Layout(root.transform);
+        }
+
+        private static void Layout(Transform t)
+        {
+            foreach (Transform child in t.children.Where(c => c.gameObject.activeSelf).ToList()) Layout(child);
+            var group = t.GetComponent<VerticalLayoutGroup>();
+            if (group == null || !group.isActiveAndEnabled) return;
+            var rect = (RectTransform)t;
+            var items = t.children.Where(c => c.gameObject.activeSelf).Cast<RectTransform>().ToList();
+            float height = group.padding.top + group.padding.bottom + items.Sum(c => c.sizeDelta.y) + group.spacing * Math.Max(0, items.Count - 1);
+            rect.localPosition += new Vector3(0, (rect.sizeDelta.y - height) / 2, 0);
+            rect.sizeDelta = new Vector2(rect.sizeDelta.x, height);
+            float top = height / 2 - group.padding.top;
+            foreach (RectTransform item in items)
+            {
+                item.localPosition = new Vector3((group.padding.left - group.padding.right) / 2f, top - item.sizeDelta.y / 2, item.localPosition.z);
+                top -= item.sizeDelta.y + group.spacing;
+            }
+        }
     }
 
     public class GridLayoutGroup : LayoutGroup

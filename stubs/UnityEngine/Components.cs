@@ -135,9 +135,7 @@ namespace UnityEngine
         public bool overrideSorting;
         public int sortingOrder;
 
-        public static void ForceUpdateCanvases()
-        {
-        }
+        public static void ForceUpdateCanvases() => UI.VerticalLayoutGroup.LayoutAll();
     }
 
     public class CanvasGroup : Component

@@ -1,9 +1,10 @@
 // The stand-in's own frame loop: not an engine type. The host registers one builder per scene,
 // loads a scene and runs frames of a fixed 1/60 s scaled by Time.timeScale, with no real waiting.
 // Order in a frame: every pending Start, Update in the order components were added, due Invoke
-// calls, coroutine steps, animator clips and their events, end-of-frame destroys, then a scene
-// load that SceneManager.LoadScene asked for. Awake and OnEnable run when an object is created
-// active or becomes active; a scene's builder makes its objects first and wakes them after.
+// calls, coroutine steps, animator clips and their events, end-of-frame destroys, the UI's layout
+// groups, then a scene load that SceneManager.LoadScene asked for. Awake and OnEnable run when an
+// object is created active or becomes active; a scene's builder makes its objects first and wakes
+// them after.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -135,6 +136,7 @@ namespace UnityEngine
                 Destroys.Remove(d);
                 if (d.obj) DestroyNow(d.obj);
             }
+            UI.VerticalLayoutGroup.LayoutAll();
 
             if (_pendingScene != null) LoadScene(_pendingScene);
         }
