@@ -81,8 +81,8 @@ public class DummyParentCtrl : MonoBehaviour
         int n = 0;
         foreach (string cap in defaultOrders)
         {
-            // Order ids run from 0 to 6; only the array length decides how many are added.
-            list.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Order, (KotonohaIdManager.KotonohaId)(0 + n)));
+            // Order ids run from 100 to 106; only the array length decides how many are added.
+            list.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Order, (KotonohaIdManager.KotonohaId)(100 + n)));
             n++;
         }
 
@@ -97,11 +97,11 @@ public class DummyParentCtrl : MonoBehaviour
             "-IF-F",
             "-IF-G",
         };
-        n = 100;
+        n = 200;
         List<ConditionsInfo> conditions = new List<ConditionsInfo>();
         foreach (string cap in defaultConditions)
         {
-            // Condition ids run from 100 to 106, one per array element.
+            // Condition ids run from 200 to 206, one per array element.
             conditions.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)(0 + n)));
             n++;
         }
@@ -119,11 +119,11 @@ public class DummyParentCtrl : MonoBehaviour
             "-FOR-F",
             "-FOR-G",
         };
-        n = 200;
+        n = 302;
         List<ConditionsInfo> times = new List<ConditionsInfo>();
         foreach (string cap in defaultLoops)
         {
-            // Loop ids run from 200 to 206.
+            // Loop ids run from 302 to 308 (the loop group starts at 302).
             times.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)(0 + n)));
             n++;
         }
@@ -141,10 +141,10 @@ public class DummyParentCtrl : MonoBehaviour
             "関数F",
             "関数G",
         };
-        n = 500;
+        n = 0;
         foreach (string cap in defaultFunctions)
         {
-            // The offset of 400 plus n starting at 500 gives function ids 900 to 906.
+            // The offset of 400 plus n starting at 0 gives function ids 400 to 406.
             list.Add(new KotonohaInfo(KotonohaIdManager.KotonohaType.Function, (KotonohaIdManager.KotonohaId)(400 + n)));
             n++;
         }

@@ -324,9 +324,12 @@ namespace TELRIRIX.ProgLink.ProgramForm
                     SetConditionsOptionsLoop(c, type, listConditionsInfo);
                 }
             }//条件分岐 or ループなら
-            else if (conditionsFrameCtrl != null && conditionsFrameCtrl._kotonohaType == type)
+            else if (conditionsFrameCtrl != null)
             {
-                conditionsFrameCtrl.SetDropdownItems(conditionsFrameCtrl._kotonohaId, listConditionsInfo);
+                if (conditionsFrameCtrl._kotonohaType == type)
+                {
+                    conditionsFrameCtrl.SetDropdownItems(conditionsFrameCtrl._kotonohaId, listConditionsInfo);
+                }
 
                 //更にその中を探す
                 foreach (Transform c in conditionsFrameCtrl.stepItemRoom)

@@ -667,10 +667,10 @@ namespace TELRIRIX.ProgLink.ProgramForm
         #endregion
         public void OnPointerDown(PointerEventData eventData)
         {
-            // Only the hover copy reacts; it asks the base object's StepItemCtrl to end the drag.
+            // Only the hover copy reacts; it asks the base frame to end the drag.
             if (gameObject.CompareTag("HoverObject"))
             {
-                objBase.GetComponent<StepItemCtrl>().OnEndDrag(eventData);
+                objBase.GetComponent<ConditionsFrameCtrl>().OnEndDrag(eventData);
             }
         }
     }

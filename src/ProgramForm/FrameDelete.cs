@@ -183,13 +183,13 @@ namespace TELRIRIX.ProgLink.ProgramForm
         }
 
         /// <summary>
-        /// Only the hover copy reacts; it forwards to the base object's StepItemCtrl.
+        /// Only the hover copy reacts; it forwards to the base frame's FrameDelete.
         /// </summary>
         public void OnPointerDown(PointerEventData eventData)
         {
             if (gameObject.CompareTag("HoverObject"))
             {
-                objBase.GetComponent<StepItemCtrl>().OnEndDrag(eventData);
+                objBase.GetComponent<FrameDelete>().OnEndDrag(eventData);
             }
         }
     }
