@@ -75,6 +75,12 @@ namespace ProgLinkHost
                 Console.WriteLine(e is HostException ? e.Message : "usage: click NAME | type NAME TEXT | drag NAME TARGET | wait SECONDS | show | quit");
                 return true;
             }
+            catch (Exception e)
+            {
+                // A script's input handler threw: the engine logs it and goes on, and so does the host.
+                EngineLoop.Errors.Add(e);
+                Console.Error.WriteLine("error: " + e);
+            }
             EngineLoop.RunFrames(1);
             return true;
         }
