@@ -44,6 +44,7 @@ namespace ProgLinkHost
         {
             string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return true;
+            string Arg(int i) => i < words.Length ? words[i] : throw new HostException("usage: click NAME | type NAME TEXT | drag NAME TARGET | wait SECONDS | show | quit");
             try
             {
                 switch (words[0])
@@ -54,25 +55,25 @@ namespace ProgLinkHost
                         Console.Write(Show());
                         break;
                     case "wait":
-                        EngineLoop.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        EngineLoop.RunSeconds(Number(Arg(1)));
                         return true;
                     case "click":
-                        Click(words[1]);
+                        Click(Arg(1));
                         break;
                     case "type":
-                        Type(words[1], words.Length > 2 ? words[2] : "");
+                        Type(Arg(1), words.Length > 2 ? words[2] : "");
                         break;
                     case "drag":
-                        Drag(words[1], words[2]);
+                        Drag(Arg(1), Arg(2));
                         break;
                     default:
                         Console.WriteLine("unknown command: " + words[0]);
                         return true;
                 }
             }
-            catch (Exception e) when (e is HostException || e is IndexOutOfRangeException || e is FormatException)
+            catch (HostException e)
             {
-                Console.WriteLine(e is HostException ? e.Message : "usage: click NAME | type NAME TEXT | drag NAME TARGET | wait SECONDS | show | quit");
+                Console.WriteLine(e.Message);
                 return true;
             }
             catch (Exception e)
@@ -84,6 +85,9 @@ namespace ProgLinkHost
             EngineLoop.RunFrames(1);
             return true;
         }
+
+        private static float Number(string text) =>
+            float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : throw new HostException("not a number: " + text);
 
         private sealed class HostException : Exception
         {
@@ -169,7 +173,7 @@ namespace ProgLinkHost
             Slider slider = g.GetComponent<Slider>();
             if (!Interactable(g) || (input != null && !input.interactable) || (dropdown != null && !dropdown.interactable)) throw new HostException(name + " is not interactable");
             if (input != null) input.text = text;
-            else if (slider != null) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+            else if (slider != null) slider.value = Number(text);
             else if (dropdown != null)
             {
                 int index = dropdown.options.FindIndex(o => o == text || TMProRubyUtil.GetExpandText(o) == text);
