@@ -108,7 +108,7 @@ namespace TELRIRIX.ProgLink.Common
 
             for (int i = 0; i < count; ++i)
             {
-                // Each non-Step start block gets an end block inserted at i + blockSize. Example:
+                // Each non-Order start block gets an end block inserted at i + blockSize. Example:
                 // [Loop(blockSize 2), A] becomes [Loop, A, LoopEnd]. Inserted end blocks are
                 // visited later but skipped, because isEndBlock is true.
                 if (stepDataList[i].kotonohaType != KotonohaIdManager.KotonohaType.Order && stepDataList[i].isEndBlock == false)
@@ -235,7 +235,7 @@ namespace TELRIRIX.ProgLink.Common
         void Start()
         {
             waitStartTime = Time.time;
-            // False here makes the first Step start its own wait timer.
+            // False here makes the first Order step start its own wait timer.
             isWaiting = false;
             isStepRunning = false;
 
@@ -274,7 +274,7 @@ namespace TELRIRIX.ProgLink.Common
             if (stepDataList != null && _actionMode == ActionMode.Play
                 && !stageObjectsCtrl.IsPlayingAnimation() && stepDataIndex != -1 && !isWait)
             {
-                // After a Step, the next entry waits over 0.5 s. The timer starts on the first
+                // After an Order step, the next entry waits over 0.5 s. The timer starts on the first
                 // frame the animation has finished.
                 if (isStepRunning)
                 {
@@ -303,7 +303,7 @@ namespace TELRIRIX.ProgLink.Common
 
                 if (stepData.kotonohaType == KotonohaIdManager.KotonohaType.Order)
                 {
-                    // Only Step entries set the wait. Blocks and end blocks run back to back on
+                    // Only Order entries set the wait. Blocks and end blocks run back to back on
                     // consecutive frames.
                     isStepRunning = true;
                 }
@@ -408,7 +408,7 @@ namespace TELRIRIX.ProgLink.Common
                     }
                     else if (isConditionsResult)
                     {
-                        // A true result from a plain Step continues at index 1, which skips entry
+                        // A true result from a plain Order continues at index 1, which skips entry
                         // 0.
                         nextStepIndex = 1;
                     }
@@ -464,7 +464,7 @@ namespace TELRIRIX.ProgLink.Common
 
         private bool IsFunctionCall(StepData stepData)
         {
-            // Any Function header with the same id makes the Step a call.
+            // Any Function header with the same id makes the Order a call.
             foreach (var i in stepDataList)
             {
                 if (i.kotonohaType == KotonohaIdManager.KotonohaType.Function &&
