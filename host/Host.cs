@@ -154,6 +154,16 @@ namespace ProgLinkHost
             GameObject g = Find(name);
             var pointer = new PointerEventData(EventSystem.current) { position = g.transform.position };
             Input.mousePosition = g.transform.position;
+            GameObject cover = Cover(g, pointer);
+            if (cover != null)
+            {
+                // A canvas sorted above it (a pause screen, a lock shadow) takes the press, as the
+                // engine's raycast does; scripts that poll the mouse see it in the next frame.
+                Input.mouseButtonDown = true;
+                ExecuteEvents.Execute(cover, pointer, ExecuteEvents.pointerDownHandler);
+                Console.WriteLine(name + " is under " + cover.name);
+                return;
+            }
             ExecuteEvents.Execute(g, pointer, ExecuteEvents.pointerDownHandler);
             Button button = g.GetComponent<Button>();
             AnimatedButton animated = g.GetComponent<AnimatedButton>();
@@ -163,6 +173,27 @@ namespace ProgLinkHost
             if (toggle != null) toggle.isOn = !toggle.isOn;
             button?.onClick.Invoke();
             animated?.onClick.Invoke();
+        }
+
+        /// <summary>The topmost hit at the press, if it lies on a canvas sorted above g and outside g.</summary>
+        private static GameObject Cover(GameObject g, PointerEventData pointer)
+        {
+            int Sorting(Transform t)
+            {
+                for (; t != null; t = t.parent)
+                {
+                    Canvas canvas = t.GetComponent<Canvas>();
+                    if (canvas != null && canvas.enabled && canvas.overrideSorting) return canvas.sortingOrder;
+                }
+                return 0;
+            }
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(pointer, hits);
+            GameObject top = hits.Count > 0 ? hits[0].gameObject : null;
+            if (top == null || Sorting(top.transform) <= Sorting(g.transform)) return null;
+            for (Transform t = top.transform; t != null; t = t.parent)
+                if (t.gameObject == g) return null;
+            return top;
         }
 
         public static void Type(string name, string text)

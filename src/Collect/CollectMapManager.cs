@@ -81,9 +81,7 @@ namespace TELRIRIX.ProgLink.Collect
             //ステージを作る
             switch (stageId)
             {
-                // Tutorial_1 shares the Stage_1_1 layout, so editing one changes both.
                 case StageIdManager.StageIdEnum.Stage_1_1:
-                case StageIdManager.StageIdEnum.Tutorial_1:
                     collectMap[1, 0] = CollectMapManager.TerrainType.Road;
                     collectMap[2, 0] = CollectMapManager.TerrainType.Road;
                     collectMap[3, 0] = CollectMapManager.TerrainType.Bacteria;
@@ -129,8 +127,8 @@ namespace TELRIRIX.ProgLink.Collect
 					collectMap[0, 4] = CollectMapManager.TerrainType.Goal;
 					break;
 				default:
-                    // Any stage without its own case gets a straight four-cell road along y = 0,
-                    // with the goal at (3, 0).
+                    // Tutorial_1 and any stage without its own case get a straight four-cell road
+                    // along y = 0, with the goal at (3, 0).
                     collectMap[0, 0] = CollectMapManager.TerrainType.Road;
                     collectMap[1, 0] = CollectMapManager.TerrainType.Road;
                     collectMap[2, 0] = CollectMapManager.TerrainType.Road;

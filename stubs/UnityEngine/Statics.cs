@@ -51,14 +51,14 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    /// <summary>The host sets the mouse through mousePosition and mouseButton; there is no touch.</summary>
+    /// <summary>The host sets the mouse through mousePosition, mouseButton and mouseButtonDown; there is no touch.</summary>
     public static class Input
     {
         public static bool multiTouchEnabled;
         public static Vector3 mousePosition;
         public static Vector2 mouseScrollDelta;
         public static bool mouseButton;
-        internal static bool mouseButtonDown;
+        public static bool mouseButtonDown;
 
         public static int touchCount => 0;
 
