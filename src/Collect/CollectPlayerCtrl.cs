@@ -19,8 +19,7 @@ namespace TELRIRIX.ProgLink.Collect
         TELRIRIX.ProgLink.Common.KotonohaViewerCtrl kotonohaViewerCtrl;
 
         /// <summary>
-        /// Set to false only by Failure or Die; Init does not reset it, so it stays false on a
-        /// reused instance.
+        /// Set to false only by Failure or Die; Init sets it back for the next run.
         /// </summary>
         bool _isIttoAlive = true;
         Vector3 _ittoWalkFrom;
@@ -122,6 +121,7 @@ namespace TELRIRIX.ProgLink.Collect
             _isMovingWalk = false;
             _isMovingTurn = false;
             _isMovingJump = false;
+            _isIttoAlive = true;
 
             IsPlaying = false;
 

@@ -37,11 +37,18 @@ namespace TELRIRIX.ProgLink.Common
         public void OnCloseSuccessUI()
         {
             StartCoroutine(Coroutine(0.5f, () => {
-                // On the Tutorial stage a win goes back to StageSelect instead of returning to the
-                // stage, so the panel is left locked.
+                // On the Tutorial stage a win goes back to the screen the player came from instead
+                // of returning to the stage, so the panel is left locked.
                 if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
                 {
-                    SceneManager.LoadScene("StageSelect");
+                    if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
+                    {
+                        SceneManager.LoadScene("Title");
+                    }
+                    else
+                    {
+                        SceneManager.LoadScene("StageSelect");
+                    }
                 }
                 else
                 {
