@@ -142,11 +142,11 @@ namespace ProgLinkHost
             return true;
         }
 
-        /// <summary>A press reaches it: its groups, its button or toggle, and its own graphic take input.</summary>
+        /// <summary>A press reaches it: its groups, its button or toggle, its own graphic and its collider (a 3D object) take input.</summary>
         private static bool Pressable(GameObject g)
         {
             return Interactable(g) && (g.GetComponent<Selectable>()?.interactable ?? true) && (g.GetComponent<AnimatedButton>()?.interactable ?? true)
-                && (g.GetComponent<Graphic>()?.raycastTarget ?? true);
+                && (g.GetComponent<Graphic>()?.raycastTarget ?? true) && (g.GetComponent<Collider>()?.enabled ?? true);
         }
 
         public static void Click(string name)
