@@ -482,7 +482,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusItto.damage = 2;
                             break;
                         case ChallengeCtrl.EnemyActionType.Counter:
-                            statusItto.isSuccess = false;
+                            statusEnemy.isSuccess = false;
                             break;
                     }
                     break;
