@@ -1,5 +1,6 @@
 // Stand-in for the engine's video player: shows no picture; while playing, its frame advances
-// with scaled time at the clip's frame rate and stops at the clip's end.
+// with scaled time at the clip's frame rate and stops at the clip's end. With playOnAwake (on by
+// default, as in the engine) it starts playing whenever its object becomes active.
 namespace UnityEngine.Video
 {
     public class VideoClip : Object
@@ -11,6 +12,7 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public VideoClip clip;
+        public bool playOnAwake = true;
         private long _frame;
         private float _playedAt;
         private bool _playing;

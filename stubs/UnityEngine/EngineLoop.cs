@@ -153,6 +153,7 @@ namespace UnityEngine
             if (_sleeping > 0 || g.isAsset) return;
             foreach (Component c in g.components.ToList())
                 if (c is MonoBehaviour b && g.activeInHierarchy) Wake(b);
+                else if (c is Video.VideoPlayer v && v.playOnAwake && v.isActiveAndEnabled) v.Play();
             foreach (Transform child in g.transform.children.ToList())
                 if (child.gameObject.activeSelf) Activate(child.gameObject);
         }
