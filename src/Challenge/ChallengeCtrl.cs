@@ -494,8 +494,8 @@ namespace TELRIRIX.ProgLink.Challenge
                                     {
                                         challengeUICtrl.CloseJankenPanel();
                                     }
-                                    // The penguin's hand is drawn and shown before the panel
-                                    // opens, so the player picks knowing it.
+                                    // The penguin's hand is drawn before the panel opens; a hand
+                                    // has no action name, so the player picks without knowing it.
                                     SetNextEnemyActionType();
                                     challengeUICtrl.SetTextNextEnemyAction(GetEnemyActionName(_enemyActionType));
                                     challengeUICtrl.SlideInSelectJankenPanel();

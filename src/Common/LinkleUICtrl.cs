@@ -42,7 +42,8 @@ namespace TELRIRIX.ProgLink.Common
             StageSelect_Complete,
         }
 
-        // Collect_Normal is also the line after a won challenge, and Collect_Special after a lost one.
+        // Collect_Normal is also the line after a won challenge (so it tells the area's quest, not the
+        // road), and Collect_Special after a lost one.
         private static readonly Dictionary<MessageType, string> Messages = new Dictionary<MessageType, string>
         {
             { MessageType.Demo_1_Normal, "コトノハを<r=なら>並</r>べて、イットをゴールまでつれていこう！" },
@@ -51,11 +52,11 @@ namespace TELRIRIX.ProgLink.Common
             { MessageType.Sand_Collect_Success, "やったね！ふしぎの<r=み>実</r>を<r=と>取</r>りもどしてゴールできたよ！" },
             { MessageType.Sand_Collect_Die, "ざんねん！コトノハの<r=なら>並</r>びをみなおして、もういちどやってみよう！" },
             { MessageType.Sand_Collect_Special, "まけちゃった…。あいての<r=うご>動</r>きをよく<r=み>見</r>て、コトノハを<r=なら>並</r>べなおそう！" },
-            { MessageType.Winter_Collect_Normal, "<r=ゆき>雪</r>の<r=みち>道</r>だよ。<r=どく>毒</r>の<r=み>実</r>には<r=き>気</r>をつけて、ふしぎの<r=み>実</r>を<r=あつ>集</r>めよう！" },
+            { MessageType.Winter_Collect_Normal, "<r=どく>毒</r>の<r=み>実</r>には<r=き>気</r>をつけて、バイキンからふしぎの<r=み>実</r>を<r=と>取</r>りもどそう！" },
             { MessageType.Winter_Collect_Success, "すごい！<r=ゆき>雪</r>の<r=みち>道</r>をぬけてゴールできたよ！" },
             { MessageType.Winter_Collect_Die, "ざんねん！<r=どく>毒</r>の<r=み>実</r>や<r=あな>穴</r>をよけるように、コトノハを<r=なら>並</r>べなおそう！" },
             { MessageType.Winter_Collect_Special, "まけちゃった…。あいての<r=て>手</r>をよく<r=み>見</r>て、もういちどちょうせんしよう！" },
-            { MessageType.Green_Collect_Normal, "<r=みどり>緑</r>の<r=みち>道</r>だよ。[もし]や[くり<r=かえ>返</r>し]も<r=つか>使</r>って、ふしぎの<r=み>実</r>を<r=あつ>集</r>めよう！" },
+            { MessageType.Green_Collect_Normal, "[もし]や[くり<r=かえ>返</r>し]も<r=つか>使</r>って、バイキンからふしぎの<r=み>実</r>を<r=と>取</r>りもどそう！" },
             { MessageType.Green_Collect_Success, "やったね！<r=みどり>緑</r>の<r=みち>道</r>をぬけてゴールできたよ！" },
             { MessageType.Green_Collect_Die, "ざんねん！<r=どく>毒</r>の<r=み>実</r>や<r=あな>穴</r>に<r=き>気</r>をつけて、もういちどやってみよう！" },
             { MessageType.Green_Collect_Special, "まけちゃった…。カードのえらびかたと[もし]のコトノハをみなおそう！" },
