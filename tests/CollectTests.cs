@@ -11,8 +11,6 @@ namespace ProgLink.Tests
     /// <summary>The stage runner (R1-R3) on the Collect scene (C1-C3) and the result popup's test screen (X2).</summary>
     public class CollectTests : GameTest
     {
-        private const string Append = "FunctionFrame_999FuncMain/KotonohaAddArea";
-
         // 1_1: fight the bacteria, pick its fruit, then jump the two pits to the goal.
         private static readonly string[] Solve1_1 = { "100MoveForward", "111Fight", "100MoveForward", "103Squat", "104Grab", "105StandUp", "102TurnLeft",
             "103Squat", "109JumpForward", "110LandForward", "103Squat", "109JumpForward", "110LandForward" };
@@ -20,29 +18,6 @@ namespace ProgLink.Tests
         // 1_1 without picking the fruit: the goal is reached, the stage fails.
         private static readonly string[] GoalWithoutFruit = { "100MoveForward", "111Fight", "100MoveForward", "102TurnLeft",
             "103Squat", "109JumpForward", "110LandForward", "103Squat", "109JumpForward", "110LandForward" };
-
-        /// <summary>A player's stage, loaded as the stage select does.</summary>
-        private static void Stage(StageIdEnum id)
-        {
-            ConfigManager.PlayerID = 0;
-            Init();
-            NowPreviouStatus = previouStatusEnum.StageSelect;
-            NowStageId = id;
-            NowStageLevel = StageLevelEnum.Normal;
-            Start("Collect");
-        }
-
-        /// <summary>Opens the program form, drops the blocks (bag names without "Kotonoha_") into main and accepts.</summary>
-        private static void Program(params string[] blocks)
-        {
-            Do("click ProgrammingButton", "wait 1");
-            Do(blocks.Select(b => $"drag Kotonoha_{b} {Append}").ToArray());
-            Do("click AcceptButton", "wait 1");
-        }
-
-        private static string Shown(string name) => TMProRubyUtil.GetExpandText(Find(name).GetComponent<TextMeshProRuby>().Text);
-
-        private static bool Active(string name) => Host.ActiveObjects().Any(g => g.name == name);
 
         private static Vector3 Itto => Find("Itto").transform.localPosition;
 
@@ -52,18 +27,10 @@ namespace ProgLink.Tests
         /// <summary>The order balloons now over Itto.</summary>
         private static string[] Orders() => Host.ActiveObjects().Where(g => g.name == "OrderText").Select(g => TMProRubyUtil.GetExpandText(g.GetComponent<TextMeshProRuby>().Text)).ToArray();
 
-        /// <summary>Runs the game half a second at a time until the condition holds (at most the given seconds).</summary>
-        private static void RunUntil(System.Func<bool> done, float seconds = 60)
-        {
-            for (float t = 0; t < seconds && !done(); t += 0.5f) Do("wait 0.5");
-            Assert.True(done());
-        }
-
         [Fact]
         public void C1_Stage1_1FromTheTitleIsSolvedByAProgramBuiltInTheForm()
         {
-            Start("Title");
-            Do("click AgreeButton", "wait 1", "click NewGameButton", "wait 1", "type InputName たろう", "click NameAcceptButton", "wait 2");
+            NewPlayer("たろう");
             Start("Title");
             Do("click ContinueButton", "wait 1", "click PlayerAcceptButton", "wait 2", "click StagePanel_1_1", "click NormalButton", "wait 2");
             Assert.Equal("Collect", EngineLoop.SceneName);
@@ -87,7 +54,7 @@ namespace ProgLink.Tests
         [Fact]
         public void R1_PausePlayFastAndStop()
         {
-            Stage(StageIdEnum.Stage_1_1);
+            Stage("Collect", StageIdEnum.Stage_1_1);
             Program("100MoveForward", "100MoveForward");
             Do("click PlayPauseButton", "click PlayPauseButton");   // the second press lands on the panel's shadow
             Do("wait 2");
@@ -119,7 +86,7 @@ namespace ProgLink.Tests
         [Fact]
         public void R2_AGoalWithoutTheFruitFailsAndStopAndPlayRunsItAgain()
         {
-            Stage(StageIdEnum.Stage_1_1);
+            Stage("Collect", StageIdEnum.Stage_1_1);
             Program(GoalWithoutFruit);
             Do("click PlayPauseButton");
             RunUntil(() => Active("ResultLoseUI"));
@@ -145,7 +112,7 @@ namespace ProgLink.Tests
         [Fact]
         public void C1_Stage2_1PoisonPickedUpLosesAtOnce()
         {
-            Stage(StageIdEnum.Stage_2_1);
+            Stage("Collect", StageIdEnum.Stage_2_1);
             Program("100MoveForward", "111Fight", "100MoveForward", "103Squat", "104Grab", "105StandUp", "101TurnRight",
                 "100MoveForward", "111Fight", "100MoveForward", "103Squat", "104Grab");
             Do("click PlayPauseButton");
@@ -230,7 +197,7 @@ namespace ProgLink.Tests
         [Fact]
         public void ABacteriaBlocksItsCellUntilItsHpIsGoneThenShowsWhatItHeld()
         {
-            Stage(StageIdEnum.Stage_3_1);
+            Stage("Collect", StageIdEnum.Stage_3_1);
             var objects = Find("CollectObjects").GetComponent<CollectObjectsCtrl>();
             var cell = new Vector2Int(3, 2);
             BacteriaInfo info = objects.GetBacteriaInfo(cell);

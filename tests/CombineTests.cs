@@ -11,25 +11,13 @@ namespace ProgLink.Tests
     /// <summary>The Combine scene (M1): stages 1_2 (colours), 2_2 (numbers after splitting) and 3_2 (polishing), the blast and the table left empty.</summary>
     public class CombineTests : GameTest
     {
-        private const string Append = "FunctionFrame_999FuncMain/KotonohaAddArea", If = "Kotonoha_000None#1", Loop = "Kotonoha_000None#2";
+        private const string If = "Kotonoha_000None#1", Loop = "Kotonoha_000None#2";
 
         /// <summary>A player's stage, loaded as the stage select does; waits out the opening that lays out the fruit.</summary>
         private static void Stage(StageIdEnum id)
         {
-            ConfigManager.PlayerID = 0;
-            Init();
-            NowPreviouStatus = previouStatusEnum.StageSelect;
-            NowStageId = id;
-            NowStageLevel = StageLevelEnum.Normal;
-            Start("Combine");
+            Stage("Combine", id);
             Do("wait 3.5");
-        }
-
-        private static void Program(params string[] blocks)
-        {
-            Do("click ProgrammingButton", "wait 1");
-            Do(blocks.Select(b => $"drag Kotonoha_{b} {Append}").ToArray());
-            Do("click AcceptButton", "wait 1");
         }
 
         /// <summary>The fruit in an area (InputItems: the table, FilterItems: Itto's hands), as colour and number: "あか4".</summary>
@@ -43,23 +31,10 @@ namespace ProgLink.Tests
         private static void Tap(string fruit) =>
             Do("click " + Items("InputItems").First(f => Label(f) == fruit).name);
 
-        private static string[] Played(string name) => Find(name).GetComponent<Animator>().played.ToArray();
-
-        private static string Shown(string name) => TMProRubyUtil.GetExpandText(Find(name).GetComponent<TextMeshProRuby>().Text);
-
-        private static bool Active(string name) => Host.ActiveObjects().Any(g => g.name == name);
-
-        private static void RunUntil(System.Func<bool> done, float seconds = 90)
-        {
-            for (float t = 0; t < seconds && !done(); t += 0.5f) Do("wait 0.5");
-            Assert.True(done());
-        }
-
         [Fact]
         public void M1_Stage1_2FromTheStageSelectIsSolvedByColourAfterSplittingTheFruit()
         {
-            Start("Title");
-            Do("click AgreeButton", "wait 1", "click NewGameButton", "wait 1", "type InputName たろう", "click NameAcceptButton", "wait 2");
+            NewPlayer("たろう");
             NowStageId = StageIdEnum.Stage_1_1;
             NowStageLevel = StageLevelEnum.Normal;
             SetMissionSucceeded();

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using ProgLinkHost;
+using TELRIRIX.ProgLink.Common;
 using UnityEngine;
 using Xunit;
+using static TELRIRIX.ProgLink.Common.StageIdManager;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -38,5 +41,49 @@ namespace ProgLink.Tests
         }
 
         protected static GameObject Find(string name) => Host.Find(name);
+
+        /// <summary>Where a dragged block goes to the end of the main program.</summary>
+        protected const string Append = "FunctionFrame_999FuncMain/KotonohaAddArea";
+
+        /// <summary>Makes a player on the Title screen: terms, New Game, a name (then the Opening).</summary>
+        protected static void NewPlayer(string name)
+        {
+            Start("Title");
+            Do("click AgreeButton", "wait 1", "click NewGameButton", "wait 1", "type InputName " + name, "click NameAcceptButton", "wait 2");
+        }
+
+        /// <summary>Player 0's stage, loaded as the stage select does.</summary>
+        protected static void Stage(string scene, StageIdEnum id)
+        {
+            ConfigManager.PlayerID = 0;
+            Init();
+            NowPreviouStatus = previouStatusEnum.StageSelect;
+            NowStageId = id;
+            NowStageLevel = StageLevelEnum.Normal;
+            Start(scene);
+        }
+
+        /// <summary>Opens the program form, drops the blocks (bag names without "Kotonoha_") into main and accepts.</summary>
+        protected static void Program(params string[] blocks)
+        {
+            Do("click ProgrammingButton", "wait 1");
+            Do(blocks.Select(b => $"drag Kotonoha_{b} {Append}").ToArray());
+            Do("click AcceptButton", "wait 1");
+        }
+
+        /// <summary>A ruby text as the player reads it.</summary>
+        protected static string Shown(string name) => TMProRubyUtil.GetExpandText(Find(name).GetComponent<TextMeshProRuby>().Text);
+
+        protected static bool Active(string name) => Host.ActiveObjects().Any(g => g.name == name);
+
+        /// <summary>The triggers and states an animator was given, oldest first.</summary>
+        protected static string[] Played(string name) => Find(name).GetComponent<Animator>().played.ToArray();
+
+        /// <summary>Runs the game half a second at a time until the condition holds (at most the given seconds).</summary>
+        protected static void RunUntil(Func<bool> done, float seconds = 90)
+        {
+            for (float t = 0; t < seconds && !done(); t += 0.5f) Do("wait 0.5");
+            Assert.True(done());
+        }
     }
 }

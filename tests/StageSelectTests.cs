@@ -10,13 +10,6 @@ namespace ProgLink.Tests
 {
     public class StageSelectTests : GameTest
     {
-        /// <summary>Makes a player on the Title screen: terms, New Game, a name (then the Opening).</summary>
-        private static void NewPlayer(string name)
-        {
-            Start("Title");
-            Do("click AgreeButton", "wait 1", "click NewGameButton", "wait 1", "type InputName " + name, "click NameAcceptButton", "wait 2");
-        }
-
         /// <summary>Title -> Continue -> the latest player -> StageSelect, which reads the saved status.</summary>
         private static void ContinueToStageSelect()
         {
@@ -32,8 +25,6 @@ namespace ProgLink.Tests
             NowStageLevel = level;
             SetMissionSucceeded();
         }
-
-        private static string Text(string name) => TMProRubyUtil.GetExpandText(Find(name).GetComponent<TextMeshProRuby>().Text);
 
         private static string[] OpenPanels() => Host.ActiveObjects().Where(g => g.name.StartsWith("StagePanel_") && g.GetComponent<CanvasGroup>().interactable)
             .Select(g => g.name.Substring("StagePanel_".Length)).ToArray();
@@ -55,7 +46,7 @@ namespace ProgLink.Tests
             Clear(StageIdEnum.Stage_2_1, StageLevelEnum.Addition);
             ContinueToStageSelect();
 
-            Assert.Equal("プレイヤー：たろう", Text("PlayerName"));
+            Assert.Equal("プレイヤー：たろう", Shown("PlayerName"));
             Assert.Equal(new[] { "1_1", "1_2", "1_3", "1_4", "2_1", "2_2" }, OpenPanels());
             // 1_4 and 2_2 were opened first: they played their unlock and are saved as UnLocked.
             Assert.Contains(Entry(StageIdEnum.Stage_1_4, StageLevelEnum.Normal, StageStatusType.UnLocked), SavedStatus());
@@ -77,7 +68,7 @@ namespace ProgLink.Tests
             Assert.Null(GameObject.Find("StageLevel"));
 
             Do("click StagePanel_1_1");
-            Assert.Equal("カラカラ街道(かいどう)", Text("StageLevelTitle"));
+            Assert.Equal("カラカラ街道(かいどう)", Shown("StageLevelTitle"));
             Assert.True(Find("NormalButton").GetComponent<Button>().interactable);
             Assert.False(Find("SpecialButton").GetComponent<Button>().interactable);
             Assert.False(Find("StageLevelPopup").transform.Find("AdditionButton").gameObject.activeSelf);
@@ -97,7 +88,7 @@ namespace ProgLink.Tests
             Assert.Equal("LinkleBeat", Find("LinkleButton").GetComponent<Animator>().played.Last());
 
             Do("click LinkleButton");
-            Assert.StartsWith("ようこそ", Text("LinkleMessage"));
+            Assert.StartsWith("ようこそ", Shown("LinkleMessage"));
             Assert.Equal(1, PlayerPrefs.GetInt(flag, 0));
             Assert.Equal("Idol", Find("LinkleButton").GetComponent<Animator>().played.Last());
 
@@ -146,7 +137,7 @@ namespace ProgLink.Tests
             Assert.Equal(12, OpenPanels().Length);
             Assert.Equal(11, Find("StageLines").transform.childCount);
             Do("click LinkleButton");
-            Assert.StartsWith("すべてのステージ", Text("LinkleMessage"));
+            Assert.StartsWith("すべてのステージ", Shown("LinkleMessage"));
         }
 
         [Fact]

@@ -63,10 +63,10 @@ namespace ProgLink.Tests
             StartAgreed();
             Do("click NewGameButton", "wait 1");
             Assert.Contains("いっぱい", Find("AlertInfo").GetComponent<TextMeshProRuby>().Text);
-            Assert.False(Shown("CanvasNameEntry") || Shown("YesNoButtons"));
+            Assert.False(Active("CanvasNameEntry") || Active("YesNoButtons"));
 
             Do("click AlertCloseButton", "wait 1");
-            Assert.False(Shown("DataFullWarning"));
+            Assert.False(Active("DataFullWarning"));
         }
 
         [Fact]
@@ -113,7 +113,7 @@ namespace ProgLink.Tests
             Assert.False(PlayerPrefs.HasKey("ID0_Name") || PlayerPrefs.HasKey("ID2_Name") || PlayerPrefs.HasKey("ID2_Stage_1_1Normal_KotonohaStep"));
             Assert.Equal("じろう", PlayerPrefs.GetString("ID1_Name"));
             Assert.Equal(0, SaveDataManager.GetEmptyPlayerID());
-            Assert.False(Shown("PlayerDeleteConfirmationCanvas"));
+            Assert.False(Active("PlayerDeleteConfirmationCanvas"));
 
             // The closed popups open again.
             Do("click PlayersListCloseButton", "wait 1", "click SettingCloseButton", "wait 1", "click SettingButton", "wait 1", "click PlayerListButton", "wait 1");
@@ -164,7 +164,7 @@ namespace ProgLink.Tests
             Assert.Equal("はなこ", PlayerPrefs.GetString("ID1_Name"));
             Assert.Equal(ExportFile("").stageStatus, GetStageStatus(1));
             Assert.Equal("[]", SaveDataManager.LoadKotonohaStepList(1, StageIdEnum.Stage_1_2, StageLevelEnum.Normal));
-            Assert.False(Shown("CanvasNameEntry"));
+            Assert.False(Active("CanvasNameEntry"));
         }
 
         [Fact]
@@ -207,14 +207,14 @@ namespace ProgLink.Tests
         {
             StartAgreed();
             Do("click SettingButton", "wait 1", "click TrialButton", "wait 1");
-            Assert.True(Shown("CanvasTrialList") && !Shown("CanvasSetting"));
+            Assert.True(Active("CanvasTrialList") && !Active("CanvasSetting"));
 
             Do("click TutorialButton", "wait 1");
             Assert.Equal("Collect", EngineLoop.SceneName);
             Assert.Equal((StageIdEnum.Tutorial_1, StageLevelEnum.Normal, -1), (NowStageId, NowStageLevel, ConfigManager.PlayerID));
 
             Start("Title");
-            Assert.True(Shown("CanvasTrialList"));
+            Assert.True(Active("CanvasTrialList"));
             Assert.Equal(previouStatusEnum.None, NowPreviouStatus);
         }
 
@@ -250,8 +250,6 @@ namespace ProgLink.Tests
         }
 
         private static void Player(int id, string name, string date) => SaveDataManager.SavePlayerName(id, DateTime.Parse(date), name);
-
-        private static bool Shown(string name) => Host.ActiveObjects().Any(g => g.name == name);
 
         private static Toggle Slot(int id) => Find("TogglePlayer" + id.ToString("00")).GetComponent<Toggle>();
 
