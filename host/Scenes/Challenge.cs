@@ -195,6 +195,7 @@ namespace ProgLinkHost
             return g;
         });
 
+        /// <summary>A particle effect's lifetime (asset content): the effect object goes once it has played.</summary>
         private sealed class EffectLifetime : MonoBehaviour
         {
             public float seconds;
