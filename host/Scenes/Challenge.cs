@@ -21,14 +21,8 @@ namespace ProgLinkHost
         [Scene("Challenge")]
         private static void Challenge()
         {
-            GameObject camera = Obj("Main Camera", (Transform)null, "MainCamera");
-            camera.AddComponent<Camera>();
+            (GameObject camera, GameObject manager) = StageUI.Stage("ChallengeMainManager", "ChallengeBgm");
             camera.Animator().AddClip("CameraShake", 0.5f);
-
-            GameObject manager = Obj("ChallengeMainManager");
-            var bgm = manager.AddComponent<AudioSource>();
-            bgm.clip = Clip("ChallengeBgm", 60f);
-            bgm.loop = true;
             var actions = manager.AddComponent<ActionsPattern>();
             var challengeCtrl = manager.AddComponent<ChallengeCtrl>();
             challengeCtrl.Set("clipError", Clip("Error"));

@@ -18,12 +18,7 @@ namespace ProgLinkHost
         [Scene("Collect")]
         private static void Collect()
         {
-            Obj("Main Camera", (Transform)null, "MainCamera").AddComponent<Camera>();
-
-            GameObject manager = Obj("CollectMainManager");
-            var bgm = manager.AddComponent<AudioSource>();
-            bgm.clip = Clip("CollectBgm", 60f);
-            bgm.loop = true;
+            GameObject manager = StageUI.Stage("CollectMainManager", "CollectBgm").manager;
             var collectCtrl = manager.AddComponent<CollectCtrl>();
 
             // マップ：イット、バイキン、巣、ねこ

@@ -19,12 +19,7 @@ namespace ProgLinkHost
         [Scene("Combine")]
         private static void Combine()
         {
-            Obj("Main Camera", (Transform)null, "MainCamera").AddComponent<Camera>();
-
-            GameObject manager = Obj("CombineMainManager");
-            var bgm = manager.AddComponent<AudioSource>();
-            bgm.clip = Clip("CombineBgm", 60f);
-            bgm.loop = true;
+            GameObject manager = StageUI.Stage("CombineMainManager", "CombineBgm").manager;
             var combineCtrl = manager.AddComponent<CombineCtrl>();
 
             GameObject objects = Obj("CombineObjects");

@@ -13,7 +13,8 @@ namespace ProgLinkHost
     /// and alert, Linkle's balloon, the order balloons over Itto, the Combine hint and the program
     /// form, which StageUICtrl.OnEnable instantiates under the canvas as "ProgramForm".
     ///
-    /// A stage scene builds its canvas, calls Build(canvas, itto) and wires the result into its own
+    /// A stage scene makes its camera and manager with Stage(...), builds its canvas, calls
+    /// Build(canvas, itto) and wires the result into its own
     /// StageUIBaseCtrl subclass (stageUICtrl, linkleUICtrl) and player (Viewer). StageCtrl finds
     /// nothing here by itself: StageUICtrl finds the scene's StageCtrl (FindObjectsOfType).
     ///
@@ -33,6 +34,21 @@ namespace ProgLinkHost
             public StageUICtrl Ctrl;
             public LinkleUICtrl Linkle;
             public KotonohaViewerCtrl Viewer;
+        }
+
+        /// <summary>
+        /// The stage's camera (tagged "MainCamera": StageUICtrl follows it) and its manager object
+        /// (name: the StageCtrl's object) with the looping BGM that StageCtrl plays and stops.
+        /// </summary>
+        public static (GameObject camera, GameObject manager) Stage(string managerName, string bgmName)
+        {
+            GameObject camera = Obj("Main Camera", (Transform)null, "MainCamera");
+            camera.AddComponent<Camera>();
+            GameObject manager = Obj(managerName);
+            var bgm = manager.AddComponent<AudioSource>();
+            bgm.clip = Clip(bgmName, 60f);
+            bgm.loop = true;
+            return (camera, manager);
         }
 
         /// <summary>
