@@ -38,9 +38,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts; like the engine, the loop logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
-        /// <summary>Frames run since the start.</summary>
-        public static int FrameCount { get; private set; }
-
         public static void RegisterScene(string name, Action build) => Builders[name] = build;
 
         /// <summary>Makes a prefab: the objects created by build belong to no scene and never wake.</summary>
@@ -101,7 +98,6 @@ namespace UnityEngine
 
         private static void Frame()
         {
-            FrameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += FrameTime;

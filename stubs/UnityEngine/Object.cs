@@ -120,8 +120,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-
         public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject Find(string name)
@@ -142,8 +140,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
 
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
