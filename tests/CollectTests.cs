@@ -31,8 +31,8 @@ namespace ProgLink.Tests
         public void C1_Stage1_1FromTheTitleIsSolvedByAProgramBuiltInTheForm()
         {
             NewPlayer("たろう");
-            Start("Title");
-            Do("click ContinueButton", "wait 1", "click PlayerAcceptButton", "wait 2", "click StagePanel_1_1", "click NormalButton", "wait 2");
+            ContinueToStageSelect();
+            Do("click StagePanel_1_1", "click NormalButton", "wait 2");
             Assert.Equal("Collect", EngineLoop.SceneName);
 
             Program(Solve1_1);

@@ -38,8 +38,8 @@ namespace ProgLink.Tests
             NowStageId = StageIdEnum.Stage_1_1;
             NowStageLevel = StageLevelEnum.Normal;
             SetMissionSucceeded();
-            Start("Title");
-            Do("click ContinueButton", "wait 1", "click PlayerAcceptButton", "wait 2", "click StagePanel_1_2", "click NormalButton", "wait 2");
+            ContinueToStageSelect();
+            Do("click StagePanel_1_2", "click NormalButton", "wait 2");
             Assert.Equal("Combine", EngineLoop.SceneName);
 
             // The opening lays the fruit on the table, then unlocks the control panel.

@@ -52,6 +52,14 @@ namespace ProgLink.Tests
             Do("click AgreeButton", "wait 1", "click NewGameButton", "wait 1", "type InputName " + name, "click NameAcceptButton", "wait 2");
         }
 
+        /// <summary>Title -> Continue -> the latest player -> StageSelect, which reads the saved status.</summary>
+        protected static void ContinueToStageSelect()
+        {
+            Start("Title");
+            Do("click ContinueButton", "wait 1", "click PlayerAcceptButton", "wait 2");
+            Assert.Equal("StageSelect", EngineLoop.SceneName);
+        }
+
         /// <summary>Player 0's stage, loaded as the stage select does.</summary>
         protected static void Stage(string scene, StageIdEnum id)
         {

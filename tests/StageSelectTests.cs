@@ -10,14 +10,6 @@ namespace ProgLink.Tests
 {
     public class StageSelectTests : GameTest
     {
-        /// <summary>Title -> Continue -> the latest player -> StageSelect, which reads the saved status.</summary>
-        private static void ContinueToStageSelect()
-        {
-            Start("Title");
-            Do("click ContinueButton", "wait 1", "click PlayerAcceptButton", "wait 2");
-            Assert.Equal("StageSelect", EngineLoop.SceneName);
-        }
-
         /// <summary>Clears a level as a stage does on success.</summary>
         private static void Clear(StageIdEnum id, StageLevelEnum level = StageLevelEnum.Normal)
         {
