@@ -121,6 +121,22 @@ namespace ProgLink.Tests
         }
 
         [Fact]
+        public void AnAnswerAndNextPressedTwiceLandOnTheLockAndTheFadeSoEachQuestionCountsOnce()
+        {
+            StartStage(StageIdEnum.Stage_1_4);
+            Do("click StartButton", "wait 2");
+            var counters = new List<string>();
+            foreach (QuestionData question in UI.GetQuestion())
+            {
+                counters.Add(Text("CounterText"));
+                int right = Enumerable.Range(1, 4).First(i => Text("AnswerText" + i) == question.rightAnswer);
+                Do("click AnswerButton" + right, "click AnswerButton" + right, "wait 3", "click NextButton", "click NextButton", "wait 1");
+            }
+            Assert.Equal(Enumerable.Range(1, 10), counters.Select(c => int.Parse(c.Split(new[] { "<size=32>", "</size>" }, StringSplitOptions.None)[1])));
+            Assert.StartsWith("<size=90>10</size>問中(もんちゅう)<size=90><color=yellow>10</color>", TMProRubyUtil.GetExpandText(Text("ResultScore")));
+        }
+
+        [Fact]
         public void BackAsksFirstNoStaysAndYesGoesToStageSelect()
         {
             StartStage(StageIdEnum.Stage_1_4);

@@ -16,7 +16,9 @@ namespace ProgLinkHost
         /// Literacy (stages 1_4, 2_4, 3_4): Linkle and the virus group, and the "LiteracyStageUI"
         /// canvas with the start button, the question and advice balloons, four answer buttons
         /// (AnswerButton1-4), the next and back buttons, the heart gauge, and the result panel with
-        /// its table of cells (PanelResultCell prefab) and the detail panel. Started without a
+        /// its table of cells (PanelResultCell prefab) and the detail panel. AnswerLock (over the
+        /// answer buttons, while shown) and Fade (over the screen, while its clip plays) are
+        /// canvases sorted above, so a press then lands on them (see Host.Click). Started without a
         /// stage, the scene itself falls back to 3_4 at the Addition level.
         /// </summary>
         [Scene("Literacy")]
@@ -63,7 +65,13 @@ namespace ProgLinkHost
             ui.AddComponent<AudioSource>().clip = Clip("Bgm");
             var uiCtrl = ui.AddComponent<LiteracyUICtrl>();
             Obj("FaderRoot", ui);
-            uiCtrl.animatorFade = Obj("Fade", ui).Animator();
+            // フェード：クリップの間だけ画面を覆い、押されたものを受け止める
+            GameObject fade = Obj("Fade", ui).Rect(0, 0, 1920, 1080);
+            Canvas fadeCanvas = fade.AddComponent<Canvas>();
+            fadeCanvas.overrideSorting = true;
+            fadeCanvas.sortingOrder = 10;
+            fade.AddComponent<Image>().enabled = false;
+            uiCtrl.animatorFade = fade.Animator().AddClip("Fade", 1f, (0f, "set_enabled", "true"), (1f, "set_enabled", "false"));
 
             GameObject virusBalloon = Button("VirusBalloon", ui, uiCtrl, "OnTapVirusBalloon").gameObject;
             uiCtrl.objVirusBalloon = virusBalloon;
@@ -87,12 +95,13 @@ namespace ProgLinkHost
             // 回答パネル：ボタンの番号が OnAnswerButton の引数
             GameObject panelAnswer = Obj("PanelAnswer", ui);
             var panelAnswerCtrl = panelAnswer.AddComponent<PanelAnswerCtrl>();
-            GameObject answerButtons = Obj("AnswerButtons", panelAnswer);
+            GameObject answerButtons = Obj("AnswerButtons", panelAnswer).Rect(0, -300, 1600, 300);
             panelAnswerCtrl.objAnswerButtons = answerButtons;
             panelAnswerCtrl.listButtonAnswerCtrl = new List<ButtonAnswerCtrl>();
             for (int i = 0; i < 4; i++)
             {
                 AnimatedButton button = AnimatedButton("AnswerButton" + (i + 1), answerButtons, null, null);
+                button.gameObject.Rect(-600 + 400 * i, 0, 360, 240);
                 button.onClick.AddPersistentListener(uiCtrl, "OnAnswerButton", i.ToString());
                 var answer = button.gameObject.AddComponent<ButtonAnswerCtrl>();
                 answer.textMeshProRubyAnswer = Ruby("AnswerText" + (i + 1), button.gameObject);
@@ -102,7 +111,13 @@ namespace ProgLinkHost
                 answer.objX = Text("AnswerX" + (i + 1), button.gameObject, "×").gameObject;
                 panelAnswerCtrl.listButtonAnswerCtrl.Add(answer);
             }
-            panelAnswerCtrl.objPanelLock = Obj("AnswerLock", panelAnswer);
+            // 回答ロック：表示中は回答ボタンを押せない
+            GameObject answerLock = Obj("AnswerLock", panelAnswer).Rect(0, -300, 1600, 300);
+            Canvas lockCanvas = answerLock.AddComponent<Canvas>();
+            lockCanvas.overrideSorting = true;
+            lockCanvas.sortingOrder = 5;
+            answerLock.AddComponent<Image>();
+            panelAnswerCtrl.objPanelLock = answerLock;
             uiCtrl.panelAnswerCtrl = panelAnswerCtrl;
 
             GameObject counter = Obj("Counter", ui);
