@@ -66,10 +66,7 @@ namespace ProgLinkHost
             var uiCtrl = ui.AddComponent<LiteracyUICtrl>();
             Obj("FaderRoot", ui);
             // フェード：クリップの間だけ画面を覆い、押されたものを受け止める
-            GameObject fade = Obj("Fade", ui).Rect(0, 0, 1920, 1080);
-            Canvas fadeCanvas = fade.AddComponent<Canvas>();
-            fadeCanvas.overrideSorting = true;
-            fadeCanvas.sortingOrder = 10;
+            GameObject fade = Obj("Fade", ui).Rect(0, 0, 1920, 1080).Sorted(10);
             fade.AddComponent<Image>().enabled = false;
             uiCtrl.animatorFade = fade.Animator().AddClip("Fade", 1f, (0f, "set_enabled", "true"), (1f, "set_enabled", "false"));
 
@@ -112,10 +109,7 @@ namespace ProgLinkHost
                 panelAnswerCtrl.listButtonAnswerCtrl.Add(answer);
             }
             // 回答ロック：表示中は回答ボタンを押せない
-            GameObject answerLock = Obj("AnswerLock", panelAnswer).Rect(0, -300, 1600, 300);
-            Canvas lockCanvas = answerLock.AddComponent<Canvas>();
-            lockCanvas.overrideSorting = true;
-            lockCanvas.sortingOrder = 5;
+            GameObject answerLock = Obj("AnswerLock", panelAnswer).Rect(0, -300, 1600, 300).Sorted(5);
             answerLock.AddComponent<Image>();
             panelAnswerCtrl.objPanelLock = answerLock;
             uiCtrl.panelAnswerCtrl = panelAnswerCtrl;

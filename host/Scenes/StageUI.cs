@@ -108,10 +108,7 @@ namespace ProgLinkHost
             ui.bottomPosition = Obj("ProgramListBottom", root).Rect(860, -500, 0, 0).transform;
 
             // 操作パネルの影：表示中は操作パネルを押せない
-            GameObject shadow = Obj("ControlPanelShadow", root).Rect(860, 290, 200, 420);
-            Canvas shadowCanvas = shadow.AddComponent<Canvas>();
-            shadowCanvas.overrideSorting = true;
-            shadowCanvas.sortingOrder = 5;
+            GameObject shadow = Obj("ControlPanelShadow", root).Rect(860, 290, 200, 420).Sorted(5);
             var shadowImage = shadow.AddComponent<Image>();
             shadowImage.color = new Color(0f, 0f, 0f, 0.5f);
 
@@ -159,10 +156,7 @@ namespace ProgLinkHost
         /// </summary>
         public static GameObject ResultPrefab() => EngineLoop.Prefab(() =>
         {
-            GameObject g = Obj("ResultUI");
-            Canvas canvas = g.AddComponent<Canvas>();
-            canvas.overrideSorting = true;
-            canvas.sortingOrder = 10;
+            GameObject g = Obj("ResultUI").Sorted(10);
             g.Animator().AddClip("FadeOut", 0.5f);
             g.AddComponent<AudioSource>();
             var result = g.AddComponent<ResultUICtrl>();
@@ -221,10 +215,7 @@ namespace ProgLinkHost
         /// <summary>The pause screen: a full-screen canvas above everything that stops time while it exists.</summary>
         private static GameObject PauseCanvas() => EngineLoop.Prefab(() =>
         {
-            GameObject g = Obj("PauseCanvas").Rect(0, 0, 1920, 1080);
-            Canvas canvas = g.AddComponent<Canvas>();
-            canvas.overrideSorting = true;
-            canvas.sortingOrder = 20;
+            GameObject g = Obj("PauseCanvas").Rect(0, 0, 1920, 1080).Sorted(20);
             g.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.3f);
             g.AddComponent<CanvasPauseCtrl>();
             Text("PauseText", g, "いちじていし中");
