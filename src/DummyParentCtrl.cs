@@ -154,8 +154,8 @@ public class DummyParentCtrl : MonoBehaviour
 
     public void OnShowProgram()
     {
-        List<StepData> exportList = programFormCtrl.GetProgramCode();
-        // A null list means no program has been made yet.
+        // A null list means no program has been made yet, or no form has been opened.
+        List<StepData> exportList = programFormCtrl != null ? programFormCtrl.GetProgramCode() : null;
         if (exportList == null)
         {
             programText.text = "プログラムが作成されていません。";

@@ -92,6 +92,8 @@ namespace ProgLink.Tests
         [Fact]
         public void P3_ShowProgramPrintsOneStepDataLinePerStep()
         {
+            Start("DummyParent");
+            Assert.Equal("プログラムが作成されていません。", Shown());   // no form opened yet
             Open();
             Do($"drag Kotonoha_100MoveForward {Main}");
             Assert.Equal("[Type:Function, Id:FuncMain, Name:メイン, BlockSize:2, HashCode:#, DropdownItem:null, FunctionCall:False, EndBlock:False]\n"

@@ -116,8 +116,10 @@ namespace ProgLink.Tests
                 StageIdEnum.Stage_2_2, StageIdEnum.Stage_2_3, StageIdEnum.Stage_3_1, StageIdEnum.Stage_3_2, StageIdEnum.Stage_3_3 })
                 Clear(id);
             Clear(StageIdEnum.Stage_1_2, StageLevelEnum.Special);
-            Clear(StageIdEnum.Stage_2_1, StageLevelEnum.Addition);
             Clear(StageIdEnum.Stage_2_1, StageLevelEnum.Special);
+            ContinueToStageSelect();
+            Assert.Contains("Silver_2_1", Crowns());   // Normal + Special, the extra level not cleared
+            Clear(StageIdEnum.Stage_2_1, StageLevelEnum.Addition);
             Clear(StageIdEnum.Stage_3_1, StageLevelEnum.Addition);
             SaveDataManager.SaveLiteracyScore(ConfigManager.PlayerID, StageIdEnum.Stage_1_4, StageLevelEnum.Normal, 10);
             SaveDataManager.SaveLiteracyScore(ConfigManager.PlayerID, StageIdEnum.Stage_2_4, StageLevelEnum.Normal, 9);

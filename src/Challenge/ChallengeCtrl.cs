@@ -91,6 +91,7 @@ namespace TELRIRIX.ProgLink.Challenge
                 StopCoroutine(_coroutine);
                 _coroutine = null;
             }
+            CancelInvoke("ReleaseStandby");
             isWait = false;
 
             stepDataIndex = 0;

@@ -108,12 +108,12 @@ namespace TELRIRIX.ProgLink.Challenge
 					objIttoShield.SetActive(true);
 
 					break;
-				// The shield is left as it was in the default case, unlike the other stages.
 				default:
 					objIttoSwordWood.SetActive(false);
 					objIttoHammer.SetActive(false);
 					objIttoHelmet.SetActive(false);
 					objIttoSwordSilver.SetActive(false);
+					objIttoShield.SetActive(false);
 
 					break;
 			}

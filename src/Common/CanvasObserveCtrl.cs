@@ -37,13 +37,13 @@ namespace TELRIRIX.ProgLink.Common
             {
                 // The slider works in frames, matching the frame values set during seeking.
                 slider.maxValue = videoPlayer.frameCount;
-                if (canvasGroup == null)
-                {
-                    canvasGroup = this.GetComponent<CanvasGroup>();
-                }
-                canvasGroup.interactable = true;
-                canvasGroup.alpha = 1f;
             }
+            if (canvasGroup == null)
+            {
+                canvasGroup = this.GetComponent<CanvasGroup>();
+            }
+            canvasGroup.interactable = true;
+            canvasGroup.alpha = 1f;
 
             // The icons show the pause state even though this method never starts playback;
             // playing is assumed to come from the player's own settings.

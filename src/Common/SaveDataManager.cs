@@ -98,7 +98,7 @@ namespace TELRIRIX.ProgLink.Common
         {
             // The fixed format is returned unchanged by LoadPlayerName, for example "2024/01/05
             // 09:03:07".
-            PlayerPrefs.SetString($"ID{id.ToString()}_DateTime", datetime.ToString("yyyy/MM/dd HH:mm:ss"));
+            PlayerPrefs.SetString($"ID{id.ToString()}_DateTime", datetime.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static (string, string) LoadPlayerName(int id)

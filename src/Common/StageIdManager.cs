@@ -473,7 +473,6 @@ namespace TELRIRIX.ProgLink.Common
             else
             {
                 //解放状態のデータがある場合は各ステージの解放状態をセーブデータから復元
-                testlistStageStatus = JsonUtility.FromJson<List<StageStatus>>(json);
                 // A list loaded from JSON holds only the entries that were saved. Pairs added to
                 // IsExistStage later will be missing, GetStatus will return None for them, and
                 // SetStatus will ignore them.

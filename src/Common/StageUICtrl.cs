@@ -223,12 +223,15 @@ namespace TELRIRIX.ProgLink.Common
 		}
 
 		/// <summary>
-		/// Needs _stepList to be set by SetProgramList; it is null after an empty or short list.
-		/// End blocks are not counted.
+		/// End blocks are not counted. Returns 0 when there is no program.
 		/// </summary>
 		public int GetStepDataCount(KotonohaIdManager.KotonohaId stepDataID)
 		{
 			int num = 0;
+			if (_stepList == null)
+			{
+				return num;
+			}
 			for (int i = 0; i < _stepList.Count; i++)
 			{
 				if (_stepList[i].kotonohaId == stepDataID && !_stepList[i].isEndBlock)

@@ -135,6 +135,9 @@ namespace TELRIRIX.ProgLink.Literacy
                 if (uiImage != null)
                 {
                     uiImage.CrossFadeAlpha(0.0f, 0.2f, false);
+                    // The texture and sprite made in AddBackground go with the background.
+                    Destroy(uiImage.sprite.texture, 0.5f);
+                    Destroy(uiImage.sprite, 0.5f);
                 }
             }
         }

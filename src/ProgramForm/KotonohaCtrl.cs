@@ -513,9 +513,10 @@ namespace TELRIRIX.ProgLink.ProgramForm
 
         /// <summary>
         /// Polled every frame because a release outside any drop target can leave OnDrop uncalled.
-        /// Button 0 or any touch keeps the drag alive.
+        /// Button 0 or any touch keeps the drag alive. LateUpdate runs after the EventSystem has
+        /// delivered this frame's drop, so a real drop is never ended here first.
         /// </summary>
-        private void Update()
+        private void LateUpdate()
         {
             bool mouseDown = Input.GetMouseButton(0);
             bool touchActive = Input.touchCount > 0;

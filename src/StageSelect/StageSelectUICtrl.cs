@@ -142,10 +142,10 @@ namespace TELRIRIX.ProgLink.StageSelect
                     {
                         stagePanelCtrl.ShowCrown(3); // Normal + Addition + Special
                     }
-                    else if (specialStatus == StageIdManager.StageStatusType.Cleared)
+                    else if (additionStatus == StageIdManager.StageStatusType.None && specialStatus == StageIdManager.StageStatusType.Cleared)
                     {
-                        // With normal cleared, a cleared special level alone is enough for three
-                        // crowns.
+                        // With normal cleared, on a stage with no extra level a cleared special
+                        // level is enough for three crowns.
                         stagePanelCtrl.ShowCrown(3); // Normal + Special
                     }
                     // 銀

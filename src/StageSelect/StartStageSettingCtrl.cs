@@ -195,8 +195,9 @@ namespace TELRIRIX.ProgLink.StageSelect {
             StageIdManager.SetStartStage(stageIndex);
             StageSelectUICtrl.instance.PlayLinkleBeat(isOn: false);
 
-            // When called here soon after the alert button press, the half-second lock may still
-            // be active, and the popup then stays open.
+            // The half-second lock of the alert's button press may still be active; it is released
+            // so that the popup closes.
+            this.GetComponent<CanvasGroup>().interactable = true;
             CloseAnimaton();
         }
 

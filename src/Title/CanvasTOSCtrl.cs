@@ -141,6 +141,9 @@ namespace TELRIRIX.ProgLink.Title
             // Stored before activation so later agreement handling uses this caller. The value
             // stays until the next Show.
             this.launcher = launcher;   // 起動元を登録
+            // A hide still pending from OnClose runs now, so it cannot close the panel shown here.
+            CancelInvoke("HideCanvas");
+            HideCanvas();
             gameObject.SetActive(true);
         }
 

@@ -1,10 +1,10 @@
 // The stand-in's own frame loop: not an engine type. The host registers one builder per scene,
 // loads a scene and runs frames of a fixed 1/60 s scaled by Time.timeScale, with no real waiting.
 // Order in a frame: every pending Start, Update in the order components were added, due Invoke
-// calls, coroutine steps, animator clips and their events, end-of-frame destroys, the UI's layout
-// groups, then a scene load that SceneManager.LoadScene asked for. Awake and OnEnable run when an
-// object is created active or becomes active; a scene's builder makes its objects first and wakes
-// them after.
+// calls, coroutine steps, animator clips and their events, LateUpdate, end-of-frame destroys, the
+// UI's layout groups, then a scene load that SceneManager.LoadScene asked for. Awake and OnEnable
+// run when an object is created active or becomes active; a scene's builder makes its objects
+// first and wakes them after.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,6 +126,8 @@ namespace UnityEngine
 
             foreach (Animator a in SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Animator>().ToList())
                 if (a.isActiveAndEnabled) a.Advance(Time.deltaTime);
+            foreach (MonoBehaviour b in Behaviours.ToList())
+                if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
 
             foreach (var d in Destroys.Where(d => d.at <= Time.time).ToList())
             {

@@ -2,7 +2,6 @@
 // AudioListener, RenderSettings, PlayerPrefs (a file under Application.persistentDataPath) and
 // JsonUtility (its work handed on to Newtonsoft.Json with the engine's rules).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -197,7 +196,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             if (string.IsNullOrEmpty(json)) return default;
-            if (typeof(IList).IsAssignableFrom(typeof(T)) && json.TrimStart().StartsWith("{")) return Activator.CreateInstance<T>();
             try
             {
                 return JsonConvert.DeserializeObject<T>(json, Settings);
