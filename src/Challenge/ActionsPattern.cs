@@ -17,9 +17,9 @@ namespace TELRIRIX.ProgLink.Challenge
         public int EnemyHP { get; set;  }
         public int LeafCount { get; set;  }
         private PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType _tapAtkDefButtonType = PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver;
-        private ActionsPattern.BattleStatusType _jankenResult = ActionsPattern.BattleStatusType.None;
-        private ActionsPattern.IttoStatus _statusItto;
-        private ActionsPattern.EnemyStatus _statusEnemy;
+        private BattleStatusType _jankenResult = BattleStatusType.None;
+        private IttoStatus _statusItto;
+        private EnemyStatus _statusEnemy;
 
         /// <summary>
         /// 0 means idle; AnimateBattle sets 1 and each Update step moves it to 2, 3 and back to 0,
@@ -64,10 +64,10 @@ namespace TELRIRIX.ProgLink.Challenge
             challengeCtrl._isLiveingEnemy = true;
         }
 
-        public void OnAcceptCard(int leadCount)
+        public void OnAcceptCard(int leafCount)
         {
-            // The parameter is leadCount but is stored as LeafCount before challengeCtrl is told.
-            LeafCount = leadCount;
+            // The count is stored as LeafCount before challengeCtrl is told.
+            LeafCount = leafCount;
             challengeCtrl.AcceptLeaf();
         }
 
@@ -84,7 +84,7 @@ namespace TELRIRIX.ProgLink.Challenge
         /// <param name="enemyActionName"></param>
         public void BattleSpider(KotonohaIdManager.KotonohaId kotonohaId, ChallengeCtrl.EnemyActionType enemyActionType, string enemyActionName)
         {
-            ActionsPattern.IttoStatus statusItto = new ActionsPattern.IttoStatus(KotonohaId2IttoActionType(kotonohaId));
+            IttoStatus statusItto = new IttoStatus(KotonohaId2IttoActionType(kotonohaId));
             // Once the enemy is at 0 HP its planned action is replaced by AlreadyDown, so a dead
             // enemy never acts again.
             if (EnemyHP <= 0)
@@ -92,7 +92,7 @@ namespace TELRIRIX.ProgLink.Challenge
                 enemyActionType = ChallengeCtrl.EnemyActionType.AlreadyDown;
                 enemyActionName = challengeCtrl.GetEnemyActionName(enemyActionType);
             }
-            ActionsPattern.EnemyStatus statusEnemy = new ActionsPattern.EnemyStatus(enemyActionType);
+            EnemyStatus statusEnemy = new EnemyStatus(enemyActionType);
 
             // ダメージ判定
             switch (statusItto.actionType)
@@ -202,13 +202,13 @@ namespace TELRIRIX.ProgLink.Challenge
             string enemyActionName,
             PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType tapAtkDefButtonType=PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver)
         {
-            ActionsPattern.IttoStatus  statusItto  = new ActionsPattern.IttoStatus(KotonohaId2IttoActionType(kotonohaId));
+            IttoStatus  statusItto  = new IttoStatus(KotonohaId2IttoActionType(kotonohaId));
             if(EnemyHP <= 0)
             {
                 enemyActionType = ChallengeCtrl.EnemyActionType.AlreadyDown;
                 enemyActionName = challengeCtrl.GetEnemyActionName(enemyActionType);
             }
-            ActionsPattern.EnemyStatus statusEnemy = new ActionsPattern.EnemyStatus(enemyActionType);
+            EnemyStatus statusEnemy = new EnemyStatus(enemyActionType);
             _tapAtkDefButtonType = tapAtkDefButtonType;
 
             ////----------------------------------------
@@ -231,7 +231,7 @@ namespace TELRIRIX.ProgLink.Challenge
                     break;
 
                 case ChallengeCtrl.IttoActionType.AttackHammer:
-                    if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.IttoWin){
+                    if(challengeCtrl.JankenResult == BattleStatusType.IttoWin){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusEnemy.damage = 1;
@@ -241,7 +241,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                             statusEnemy.actionType = ChallengeCtrl.EnemyActionType.PenguinDefense;
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.IttoLose){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.IttoLose){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.HammerVsHammer;
                             statusItto.selfDamage = 1;
@@ -253,7 +253,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusItto.damage = 1;
                             statusEnemy.actionType = ChallengeCtrl.EnemyActionType.PenguinAttack;
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.Draw){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.Draw){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusItto.selfDamage = 1;
@@ -262,7 +262,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusItto.actionType = ChallengeCtrl.IttoActionType.GuardHelmet;
                         }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.None){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.None){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusItto.selfDamage = 1;
@@ -274,11 +274,11 @@ namespace TELRIRIX.ProgLink.Challenge
                     }
                     // The janken result applies to exactly one follow-up card; it is cleared so
                     // the next card sees None.
-                    challengeCtrl.JankenResult = ActionsPattern.BattleStatusType.None;
+                    challengeCtrl.JankenResult = BattleStatusType.None;
                     break;
 
                 case ChallengeCtrl.IttoActionType.GuardHelmet:
-                    if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.IttoWin){
+                    if(challengeCtrl.JankenResult == BattleStatusType.IttoWin){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusEnemy.damage = 1;
@@ -288,7 +288,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                             statusEnemy.actionType = ChallengeCtrl.EnemyActionType.PenguinDefense;
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.IttoLose){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.IttoLose){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.HammerVsHammer;
                             statusItto.selfDamage = 1;
@@ -300,7 +300,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusItto.damage = 1;
                             statusEnemy.actionType =ChallengeCtrl.EnemyActionType.PenguinAttack;
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.Draw){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.Draw){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusItto.damage = 1;
@@ -309,7 +309,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusItto.actionType = ChallengeCtrl.IttoActionType.GuardHelmet;
                         }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                         }
-                    }else if(challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.None){
+                    }else if(challengeCtrl.JankenResult == BattleStatusType.None){
                         if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                             statusItto.actionType = ChallengeCtrl.IttoActionType.AttackHammer;
                             statusItto.damage = 1;
@@ -319,17 +319,17 @@ namespace TELRIRIX.ProgLink.Challenge
                         }else{
                         }
                     }
-                    challengeCtrl.JankenResult = ActionsPattern.BattleStatusType.None;
+                    challengeCtrl.JankenResult = BattleStatusType.None;
                     break;
 
                 case ChallengeCtrl.IttoActionType.VsPenguin_Avoid:
                     // Only a blue penguin punishes a lost janken here; a red penguin's rush is
                     // handled after this switch.
-                    if(challengeObjectsCtrl.PenguinColor == PenguinRootCtrl.PenguinColorType.Blue && challengeCtrl.JankenResult == ActionsPattern.BattleStatusType.IttoLose){
+                    if(challengeObjectsCtrl.PenguinColor == PenguinRootCtrl.PenguinColorType.Blue && challengeCtrl.JankenResult == BattleStatusType.IttoLose){
                         // じゃんけんに負けていたら避けるに失敗する
                         statusItto.selfDamage = 1;
                     }
-                    challengeCtrl.JankenResult = ActionsPattern.BattleStatusType.None;
+                    challengeCtrl.JankenResult = BattleStatusType.None;
                     break;
             }
             // ペンギンが仕掛けてこないならプレイヤーに合わせる
@@ -382,9 +382,9 @@ namespace TELRIRIX.ProgLink.Challenge
         /// <param name="ittoJankenType"></param>
         /// <param name="enemyJankenType"></param>
         /// <returns></returns>
-        private ActionsPattern.BattleStatusType GetJankenResult(ChallengeCtrl.JankenType ittoJankenType, ChallengeCtrl.EnemyActionType enemyJankenType){
+        private BattleStatusType GetJankenResult(ChallengeCtrl.JankenType ittoJankenType, ChallengeCtrl.EnemyActionType enemyJankenType){
 
-            var result = ActionsPattern.BattleStatusType.None;
+            var result = BattleStatusType.None;
 
             switch (ittoJankenType)
             {
@@ -392,13 +392,13 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (enemyJankenType)
                     {
                         case ChallengeCtrl.EnemyActionType.JankenGoo:
-                            result = ActionsPattern.BattleStatusType.Draw;
+                            result = BattleStatusType.Draw;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenCho:
-                            result = ActionsPattern.BattleStatusType.IttoWin;
+                            result = BattleStatusType.IttoWin;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenPaa:
-                            result = ActionsPattern.BattleStatusType.IttoLose;
+                            result = BattleStatusType.IttoLose;
                             break;
                     }
                     break;
@@ -406,13 +406,13 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (enemyJankenType)
                     {
                         case ChallengeCtrl.EnemyActionType.JankenGoo:
-                            result = ActionsPattern.BattleStatusType.IttoLose;
+                            result = BattleStatusType.IttoLose;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenCho:
-                            result = ActionsPattern.BattleStatusType.Draw;
+                            result = BattleStatusType.Draw;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenPaa:
-                            result = ActionsPattern.BattleStatusType.IttoWin;
+                            result = BattleStatusType.IttoWin;
                             break;
                     }
                     break;
@@ -420,18 +420,18 @@ namespace TELRIRIX.ProgLink.Challenge
                     switch (enemyJankenType)
                     {
                         case ChallengeCtrl.EnemyActionType.JankenGoo:
-                            result = ActionsPattern.BattleStatusType.IttoWin;
+                            result = BattleStatusType.IttoWin;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenCho:
-                            result = ActionsPattern.BattleStatusType.IttoLose;
+                            result = BattleStatusType.IttoLose;
                             break;
                         case ChallengeCtrl.EnemyActionType.JankenPaa:
-                            result = ActionsPattern.BattleStatusType.Draw;
+                            result = BattleStatusType.Draw;
                             break;
                     }
                     break;
                 default:
-                    result = ActionsPattern.BattleStatusType.None;
+                    result = BattleStatusType.None;
                     break;
             }
 
@@ -447,13 +447,13 @@ namespace TELRIRIX.ProgLink.Challenge
         /// <param name="enemyActionName"></param>
         public void BattleWolf(KotonohaIdManager.KotonohaId kotonohaId, string ittoActionName, ChallengeCtrl.EnemyActionType enemyActionType, string enemyActionName)
         {
-            ActionsPattern.IttoStatus  statusItto  = new ActionsPattern.IttoStatus(KotonohaId2IttoActionType(kotonohaId));
+            IttoStatus  statusItto  = new IttoStatus(KotonohaId2IttoActionType(kotonohaId));
             if(EnemyHP <= 0)
             {
                 enemyActionType = ChallengeCtrl.EnemyActionType.AlreadyDown;
                 enemyActionName = challengeCtrl.GetEnemyActionName(enemyActionType);
             }
-            ActionsPattern.EnemyStatus statusEnemy = new ActionsPattern.EnemyStatus(enemyActionType);
+            EnemyStatus statusEnemy = new EnemyStatus(enemyActionType);
 
             ////----------------------------------------
             //--- BATTLE 準備段階
@@ -756,15 +756,15 @@ namespace TELRIRIX.ProgLink.Challenge
             return PlayerHP <= 0 && EnemyHP <= 0;
         }
 
-        public ActionsPattern.BattleStatusType GetBattleStatusType(){
-            ActionsPattern.BattleStatusType battleStatusType = ActionsPattern.BattleStatusType.InBattle;
+        public BattleStatusType GetBattleStatusType(){
+            BattleStatusType battleStatusType = BattleStatusType.InBattle;
             // HP is clamped at 0, so "<= 0" here means exactly 0.
             if(0 < PlayerHP && EnemyHP <= 0){
-                battleStatusType = ActionsPattern.BattleStatusType.IttoWin;
+                battleStatusType = BattleStatusType.IttoWin;
             }else if(0 < EnemyHP && PlayerHP <= 0){
-                battleStatusType = ActionsPattern.BattleStatusType.IttoLose;
+                battleStatusType = BattleStatusType.IttoLose;
             }else if(PlayerHP <= 0 && EnemyHP <= 0){
-                battleStatusType = ActionsPattern.BattleStatusType.Draw;
+                battleStatusType = BattleStatusType.Draw;
             }
 
             return battleStatusType;
@@ -953,7 +953,7 @@ namespace TELRIRIX.ProgLink.Challenge
         //=============================================================================
         //--- メソッド (Animation)
         //=============================================================================
-        private void AnimateBattle(ActionsPattern.IttoStatus statusItto, ActionsPattern.EnemyStatus statusEnemy)
+        private void AnimateBattle(IttoStatus statusItto, EnemyStatus statusEnemy)
         {
             _statusItto = statusItto;
             _statusEnemy = statusEnemy;
@@ -1071,8 +1071,8 @@ namespace TELRIRIX.ProgLink.Challenge
             if(challengeObjectsCtrl.IsPlayingAnimation()){ return;}
 
             //--- アニメーションに必要な情報を呼び出しておく
-            ActionsPattern.IttoStatus  statusItto  = _statusItto;
-            ActionsPattern.EnemyStatus statusEnemy = _statusEnemy;
+            IttoStatus  statusItto  = _statusItto;
+            EnemyStatus statusEnemy = _statusEnemy;
             PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType tapAtkDefButtonType = _tapAtkDefButtonType;
 
             if(numberOfCut == 1)
@@ -1107,28 +1107,28 @@ namespace TELRIRIX.ProgLink.Challenge
                             statusEnemy.actionName = "あばれる";
                             challengeObjectsCtrl.AnimateEnemyBattle(statusEnemy, statusItto);
                         }
-                        else if(_jankenResult == ActionsPattern.BattleStatusType.IttoWin) // じゃんけんで避けるに勝ったら・・・
+                        else if(_jankenResult == BattleStatusType.IttoWin) // じゃんけんで避けるに勝ったら・・・
                         {
                             statusEnemy.actionType = ChallengeCtrl.EnemyActionType.PenguinDefense;
                             challengeObjectsCtrl.AnimateEnemyBattle(statusEnemy, statusItto);
                             challengeObjectsCtrl.tataKabuItemsCtrl.ShowHelmetEnemy(false);
                         }
-                        else if(_jankenResult == ActionsPattern.BattleStatusType.IttoLose) // じゃんけんに負けたら
+                        else if(_jankenResult == BattleStatusType.IttoLose) // じゃんけんに負けたら
                         {
                             statusEnemy.actionType = ChallengeCtrl.EnemyActionType.PenguinAttack;
                             challengeObjectsCtrl.AnimateEnemyBattle(statusEnemy, statusItto);
                             challengeObjectsCtrl.tataKabuItemsCtrl.ShowHammerEnemy(false);
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.Draw)
+                        }else if(_jankenResult == BattleStatusType.Draw)
                         {
                             // ペンギンが反応してこない
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.None)
+                        }else if(_jankenResult == BattleStatusType.None)
                         {
                             // ペンギンが反応してこない
                         }
                         break;
                     case ChallengeCtrl.IttoActionType.AttackHammer:
                         // じゃんけんに関する処理
-                        if(_jankenResult == ActionsPattern.BattleStatusType.IttoWin){
+                        if(_jankenResult == BattleStatusType.IttoWin){
                             if(statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Rush){
                                 
                                 //--- アニメーション
@@ -1161,7 +1161,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                     challengeObjectsCtrl.tataKabuItemsCtrl.ShowHelmetEnemy(false);
                                 }
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.IttoLose){
+                        }else if(_jankenResult == BattleStatusType.IttoLose){
                             if(statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Rush){
                                 
                                 //--- アニメーション
@@ -1194,7 +1194,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                     challengeObjectsCtrl.tataKabuItemsCtrl.ShowHammerEnemy(false);
                                 }
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.Draw){
+                        }else if(_jankenResult == BattleStatusType.Draw){
                             if(statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Rush){
                                 
                                 //--- アニメーション
@@ -1215,7 +1215,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                 challengeObjectsCtrl.AnimateIttoBattle(statusItto, statusEnemy);
                             }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.None){
+                        }else if(_jankenResult == BattleStatusType.None){
                             if(statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Rush){
                                 
                                 //--- アニメーション
@@ -1240,7 +1240,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         }
                         // The stored result is used only by this turn's animation and then
                         // cleared.
-                        _jankenResult = ActionsPattern.BattleStatusType.None;
+                        _jankenResult = BattleStatusType.None;
                         break;
                     case ChallengeCtrl.IttoActionType.GuardHelmet:
                         if(statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Rush){
@@ -1248,7 +1248,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             //--- アニメーション
                             challengeObjectsCtrl.AnimateEnemyBattle(statusEnemy, statusItto);
                             challengeObjectsCtrl.AnimateIttoGeneral(ChallengePlayerCtrl.ActionId.BeLynched, statusItto, statusEnemy);
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.IttoWin){
+                        }else if(_jankenResult == BattleStatusType.IttoWin){
                             if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                                 
                                 //--- アニメーション
@@ -1276,7 +1276,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                     challengeObjectsCtrl.tataKabuItemsCtrl.ShowHelmetEnemy(false);
                                 }
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.IttoLose){
+                        }else if(_jankenResult == BattleStatusType.IttoLose){
                             if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                                 
                                 //--- アニメーション
@@ -1306,7 +1306,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                     challengeObjectsCtrl.tataKabuItemsCtrl.ShowHammerEnemy(false);
                                 }
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.Draw){
+                        }else if(_jankenResult == BattleStatusType.Draw){
                             if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                                 
                                 //--- アニメーション
@@ -1324,7 +1324,7 @@ namespace TELRIRIX.ProgLink.Challenge
                                 challengeObjectsCtrl.tataKabuItemsCtrl.ShowHelmetItto(false);
                             }else if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.TimeOver){
                             }
-                        }else if(_jankenResult == ActionsPattern.BattleStatusType.None){
+                        }else if(_jankenResult == BattleStatusType.None){
                             if(tapAtkDefButtonType == PanelAttackDefenseButtonsCtrl.TapAtkDefButtonType.Attack){
                                 //--- アニメーション
                                 challengeObjectsCtrl.AnimateIttoBattle(statusItto, statusEnemy);
@@ -1341,7 +1341,7 @@ namespace TELRIRIX.ProgLink.Challenge
                             }else{
                             }
                         }
-                        _jankenResult = ActionsPattern.BattleStatusType.None;
+                        _jankenResult = BattleStatusType.None;
                         break;
                     case ChallengeCtrl.IttoActionType.HammerVsHammer:
                         //--- アニメーション
@@ -1352,7 +1352,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         {
                             challengeObjectsCtrl.AnimateEnemyBattle(statusEnemy, statusItto);
                         }
-                        _jankenResult = ActionsPattern.BattleStatusType.None;
+                        _jankenResult = BattleStatusType.None;
                         break;
                     case ChallengeCtrl.IttoActionType.VsSpider_Wait:
                         break;
@@ -1369,12 +1369,12 @@ namespace TELRIRIX.ProgLink.Challenge
                 // The avoid check must read _jankenResult before it is cleared on the next line.
                 if(statusItto.actionType == ChallengeCtrl.IttoActionType.VsPenguin_Avoid)
                 {
-                    if(challengeObjectsCtrl.PenguinColor == PenguinRootCtrl.PenguinColorType.Blue && _jankenResult == ActionsPattern.BattleStatusType.IttoLose)
+                    if(challengeObjectsCtrl.PenguinColor == PenguinRootCtrl.PenguinColorType.Blue && _jankenResult == BattleStatusType.IttoLose)
                     {
                         // じゃんけんに負けていたらお手つき
                         challengeObjectsCtrl.AnimateIttoGeneral(ChallengePlayerCtrl.ActionId.Otetuki, statusItto, statusEnemy);
                     }
-                    _jankenResult = ActionsPattern.BattleStatusType.None;
+                    _jankenResult = BattleStatusType.None;
                     numberOfCut = 3;
 
                 }else if(statusItto.HP <= 0){
@@ -1426,10 +1426,10 @@ namespace TELRIRIX.ProgLink.Challenge
             if(challengeObjectsCtrl.IsPlayingAnimation()){ return;}
 
             //--- 一刀と敵が選択した行動のフラグを調べておく（後で使う）
-            bool isIttoBlockType = false;
-            isIttoBlockType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackLight);
-            isIttoBlockType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackHard);
-            isIttoBlockType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackSpecial);
+            bool isIttoAttackType = false;
+            isIttoAttackType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackLight);
+            isIttoAttackType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackHard);
+            isIttoAttackType |= (_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackSpecial);
             bool isEnemyGuardCounterAvoidType = false;
             isEnemyGuardCounterAvoidType |= (_statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Guard);
             isEnemyGuardCounterAvoidType |= (_statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Avoid);
@@ -1443,7 +1443,7 @@ namespace TELRIRIX.ProgLink.Challenge
             isEnemyAttackType |= (_statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Bite);
             // True when the player attacks a wolf that guards, avoids, counters or is down; then
             // the player's step is shown first and the wolf's second.
-            bool isEnemyCounterAvoided = isIttoBlockType && isEnemyGuardCounterAvoidType;
+            bool isEnemyCounterAvoided = isIttoAttackType && isEnemyGuardCounterAvoidType;
 
             //--- 処理を開始
             if(numberOfCut == 1){
@@ -1466,7 +1466,7 @@ namespace TELRIRIX.ProgLink.Challenge
                     challengeObjectsCtrl.AnimateIttoBattle(_statusItto, _statusEnemy);
 
                     // ガードされた、または避けられたときは2コマ目で処理する
-                    if(isIttoBlockType && _statusItto.isSuccess && _statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Guard)
+                    if(isIttoAttackType && _statusItto.isSuccess && _statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Guard)
                     {
                     }
                     else if(_statusItto.actionType == ChallengeCtrl.IttoActionType.AttackSpecial && _statusItto.isSuccess && _statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Avoid)
@@ -1528,7 +1528,7 @@ namespace TELRIRIX.ProgLink.Challenge
                         challengeObjectsCtrl.AnimateEnemyBattle(_statusEnemy, _statusItto);
                     }
                     //--- まとめ
-                    if(isIttoBlockType && _statusItto.isSuccess && _statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Guard)         { // ガードされる
+                    if(isIttoAttackType && _statusItto.isSuccess && _statusEnemy.actionType == ChallengeCtrl.EnemyActionType.Guard)         { // ガードされる
                         if(challengeCtrl._isLiveingEnemy){
                             challengeObjectsCtrl.AnimateEnemyGeneral(ChallengeMonsterCtrl.ActionId.Guard, _statusEnemy, _statusItto);
                         }

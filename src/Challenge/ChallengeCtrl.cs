@@ -41,7 +41,7 @@ namespace TELRIRIX.ProgLink.Challenge
         public SpiderPosType _spiderPosType;
         private EnemyActionType _enemyActionType;
         private ActionsPattern.BattleStatusType _jankenResult;
-        private UnityEngine.Coroutine _coroutine;
+        private Coroutine _coroutine;
         [SerializeField]
         private AudioClip clipError;
         private StepData _stepData;

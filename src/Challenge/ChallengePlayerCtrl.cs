@@ -424,11 +424,11 @@ namespace TELRIRIX.ProgLink.Challenge
         /// </summary>
         private void PlayAnimationLinkle()
         {
-            int type = UnityEngine.Random.Range(0, 2);
+            int type = Random.Range(0, 2);
 
             animatorLinkle.SetTrigger(type == 0 ? "Flight" : "Speak");
 
-            float waitTime = UnityEngine.Random.Range(2f, 3f);
+            float waitTime = Random.Range(2f, 3f);
 
             Invoke(nameof(PlayAnimationLinkle), waitTime);
         }

@@ -67,7 +67,7 @@ namespace TELRIRIX.ProgLink.Challenge
             }
         }
 
-        IEnumerator Coroutine(float waitTime, System.Action action)
+        IEnumerator Coroutine(float waitTime, Action action)
         {
             yield return new WaitForSeconds(waitTime);
             action();
