@@ -190,13 +190,13 @@ namespace ProgLink.Tests
                 Do("wait 3.5");
             }
             PutRed(false);
-            Assert.False(making.IsExistSowrd);
+            Assert.False(making.IsExistSword);
             Assert.Equal(new[] { "あか4", "あか3" }, Fruits("RedStandItems"));
 
             Do("click StopButton", "wait 1");
             Assert.Empty(Fruits("RedStandItems"));
             PutRed(true);
-            Assert.True(making.IsExistSowrd);
+            Assert.True(making.IsExistSword);
         }
     }
 }

@@ -180,7 +180,7 @@ namespace TELRIRIX.ProgLink.Collect
 			bool isAllFruits	= collectObjectsCtrl.IsGetAllFruit();
 			// The goal test uses only the x and y of playerPosRot; the z facing is dropped by the
 			// cast.
-			bool onGoal			= CollectMapManager.GetTerrainType((Vector2Int)playerPosRot) == CollectMapManager.TerrainType.Goal ? true : false;
+			bool onGoal			= CollectMapManager.GetTerrainType((Vector2Int)playerPosRot) == CollectMapManager.TerrainType.Goal;
 
 			// Both operands are always evaluated here. Reaching the goal with every fruit
 			// collected is a success.
@@ -744,7 +744,7 @@ namespace TELRIRIX.ProgLink.Collect
 
 			// For condition and loop steps this value carries the evaluated condition back to the
 			// base class, not a fault. Plain action steps leave it false.
-			bool isRunError = false;
+			bool isConditionsResult = false;
 			// The front cell is computed once, before any move, so every case below tests the cell
 			// ahead of the position at the start of the step.
 			Vector2Int ittoFrontPos = GetIttoFrontPos();
@@ -1055,7 +1055,7 @@ namespace TELRIRIX.ProgLink.Collect
 				case KotonohaId.IfFrontDeadEnd:
 					// True when the front cell cannot be passed, which is the case where the
 					// condition holds.
-					isRunError = !CollectMapManager.IsPassableBlock(ittoFrontPos);
+					isConditionsResult = !CollectMapManager.IsPassableBlock(ittoFrontPos);
 					// どちらもエラーが出ないようにして、
 					// 「条件」ステップはIfで操作する
 					isWait = true;
@@ -1071,7 +1071,7 @@ namespace TELRIRIX.ProgLink.Collect
 				//--------------------------------------------------------
 				case KotonohaId.IfEnemyFront:
 					// True when an enemy tile is directly ahead.
-					isRunError = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Bacteria;
+					isConditionsResult = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Bacteria;
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1083,7 +1083,7 @@ namespace TELRIRIX.ProgLink.Collect
 				//--------------------------------------------------------
 				case KotonohaId.IfFruitFeet:
 					// True when a fruit is shown on the character's own cell.
-					isRunError = collectObjectsCtrl.IsShowFruit(new Vector2Int(playerPosRot.x, playerPosRot.y));
+					isConditionsResult = collectObjectsCtrl.IsShowFruit(new Vector2Int(playerPosRot.x, playerPosRot.y));
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1095,7 +1095,7 @@ namespace TELRIRIX.ProgLink.Collect
 				//--------------------------------------------------------
 				case KotonohaId.IfFrontCrap:
 					// True when the cell ahead is a Pit.
-					isRunError = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Pit;
+					isConditionsResult = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Pit;
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1107,7 +1107,7 @@ namespace TELRIRIX.ProgLink.Collect
 				//--------------------------------------------------------
 				case KotonohaId.IfPoisonFeet:
 					// True when a poison fruit is shown on the character's own cell.
-					isRunError = collectObjectsCtrl.IsShowPoison(new Vector2Int(playerPosRot.x, playerPosRot.y));
+					isConditionsResult = collectObjectsCtrl.IsShowPoison(new Vector2Int(playerPosRot.x, playerPosRot.y));
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1120,7 +1120,7 @@ namespace TELRIRIX.ProgLink.Collect
 				case KotonohaId.LoopGoal:
 					// True while the character is not on the goal, so the loop keeps repeating
 					// until the goal is reached.
-					isRunError = (CollectMapManager.GetTerrainType((Vector2Int)playerPosRot) != CollectMapManager.TerrainType.Goal) ? true : false;
+					isConditionsResult = CollectMapManager.GetTerrainType((Vector2Int)playerPosRot) != CollectMapManager.TerrainType.Goal;
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1141,7 +1141,7 @@ namespace TELRIRIX.ProgLink.Collect
 						ittoNextFrontTerrainIsDeadEnd == CollectMapManager.TerrainType.Pit ? false :
 						true;
 					// True while the way ahead is open, so the loop continues until the path ends.
-					isRunError = isPassable;
+					isConditionsResult = isPassable;
 
 					// 余韻
 					isWait = true;
@@ -1154,7 +1154,7 @@ namespace TELRIRIX.ProgLink.Collect
 				//--------------------------------------------------------
 				case KotonohaId.LoopEncounterEnemy:
 					// True while no enemy is ahead, so the loop runs until one is met.
-					isRunError = (CollectMapManager.GetTerrainType(ittoFrontPos) != CollectMapManager.TerrainType.Bacteria) ? true : false;
+					isConditionsResult = CollectMapManager.GetTerrainType(ittoFrontPos) != CollectMapManager.TerrainType.Bacteria;
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1167,7 +1167,7 @@ namespace TELRIRIX.ProgLink.Collect
 				case KotonohaId.LoopDefeatEnemy:
 					// True while an enemy is ahead, so the loop repeats until that tile no longer
 					// holds an enemy.
-					isRunError = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Bacteria;
+					isConditionsResult = CollectMapManager.GetTerrainType(ittoFrontPos) == CollectMapManager.TerrainType.Bacteria;
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1180,7 +1180,7 @@ namespace TELRIRIX.ProgLink.Collect
 				case KotonohaId.LoopRepeat02:
 					// The counter decides whether the body runs again; see SetRepeatCounter for
 					// the sequence.
-					isRunError = SetRepeatCounter(stepData, 2);
+					isConditionsResult = SetRepeatCounter(stepData, 2);
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1191,7 +1191,7 @@ namespace TELRIRIX.ProgLink.Collect
 				// くりかえすと終わるの間で３回繰り返す
 				//--------------------------------------------------------
 				case KotonohaId.LoopRepeat03:
-					isRunError = SetRepeatCounter(stepData, 3);
+					isConditionsResult = SetRepeatCounter(stepData, 3);
 					// 余韻
 					isWait = true;
 					Invoke("DummyWait", 0.5f);
@@ -1211,7 +1211,7 @@ namespace TELRIRIX.ProgLink.Collect
 			}
 
 			// For loop steps, true means repeat and false means leave the loop.
-			return isRunError;
+			return isConditionsResult;
 		}
 
 
@@ -1235,12 +1235,12 @@ namespace TELRIRIX.ProgLink.Collect
 		{
 			// True means repeat the body. The end block of a loop always reports true and never
 			// touches the counter.
-			bool isRunError = true;
+			bool isConditionsResult = true;
 
 			// エンドステップはスルー
 			if(stepData.isEndBlock)
 			{
-				return isRunError;
+				return isConditionsResult;
 			}
 
 			// Counters are matched by step hash, so two steps with the same hash would share one
@@ -1254,20 +1254,20 @@ namespace TELRIRIX.ProgLink.Collect
 				if(listRepeatCounter[i].x == stepData.hashCode)
 				{
 					// カウントが0以下の場合は「終わり」へ移動させる
-					Vector2Int tempVec2 = listRepeatCounter[i];
+					Vector2Int counter = listRepeatCounter[i];
 					// Worked example with count 2: the first call registers 2 and returns true,
 					// the second drops it to 1 and returns true, and the third drops it to 0,
 					// removes it and returns false. That gives two true results before the exit.
-					tempVec2.y -= 1;
-					listRepeatCounter[i] = tempVec2;
+					counter.y -= 1;
+					listRepeatCounter[i] = counter;
 
 					// 終了
-					if (tempVec2.y <= 0)
+					if (counter.y <= 0)
 					{
 						// Removing the entry at zero lets the same loop start a fresh count the
 						// next time it is entered.
 						listRepeatCounter.Remove(listRepeatCounter[i]);
-						isRunError = false;
+						isConditionsResult = false;
 					}
 
 					isRepeating = true;
@@ -1278,12 +1278,12 @@ namespace TELRIRIX.ProgLink.Collect
 			// 初回登録
 			if (isRepeating == false)
 			{
-				// The first call registers the full count without decrementing it, and isRunError
+				// The first call registers the full count without decrementing it, and isConditionsResult
 				// stays true.
 				listRepeatCounter.Add(new Vector2Int(stepData.hashCode, count));
 			}
 
-			return isRunError;
+			return isConditionsResult;
 		}
 
 

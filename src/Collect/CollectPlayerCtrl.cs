@@ -105,16 +105,16 @@ namespace TELRIRIX.ProgLink.Collect
             // Any z other than 2, 4, 6 or 8 leaves the current rotation as it is.
             switch (ittoPosRot.z)
             {
-                case 2:
+                case (int)IttoPlayer.MoveDirCode.South:
                     this.transform.localRotation = Quaternion.Euler(0, 180, 0);
                     break;
-                case 4:
+                case (int)IttoPlayer.MoveDirCode.West:
                     this.transform.localRotation = Quaternion.Euler(0, -90, 0);
                     break;
-                case 6:
+                case (int)IttoPlayer.MoveDirCode.East:
                     this.transform.localRotation = Quaternion.Euler(0, 90, 0);
                     break;
-                case 8:
+                case (int)IttoPlayer.MoveDirCode.North:
                     this.transform.localRotation = Quaternion.Euler(0, 0, 0);
                     break;
             }

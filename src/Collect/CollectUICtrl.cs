@@ -21,8 +21,8 @@ namespace TELRIRIX.ProgLink.Collect
         {
             stageUICtrl.Init();
             // The tutorial UI is visible only on Tutorial_1.
-            bool isShowKotonohaViewer = StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1;
-            objTutorialUI.SetActive(isShowKotonohaViewer);
+            bool isShowTutorialUI = StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1;
+            objTutorialUI.SetActive(isShowTutorialUI);
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace TELRIRIX.ProgLink.Combine
             }
 
             // The control panel is locked only on the first start of a combine stage.
-            // FinishOpningAnimation unlocks it again when the opening ends.
+            // FinishOpeningAnimation unlocks it again when the opening ends.
             if (_isFirstStart)
             {
                 switch (StageIdManager.NowStageId)
@@ -403,12 +403,12 @@ namespace TELRIRIX.ProgLink.Combine
                 // fruit leaves the player's hands.
                 case KotonohaIdManager.KotonohaId.PutOnRedPedestal:
                     countPolishFruit = 0;
-                    combineObjectsCtrl.TransrateItem(MakingUnitCtrl.MakingUnitType.Sword, stepData.Name);
+                    combineObjectsCtrl.TranslateItem(MakingUnitCtrl.MakingUnitType.Sword, stepData.Name);
                     break;
 
                 case KotonohaIdManager.KotonohaId.PutOnBluePedestal:
                     countPolishFruit = 0;
-                    combineObjectsCtrl.TransrateItem(MakingUnitCtrl.MakingUnitType.Armor, stepData.Name);
+                    combineObjectsCtrl.TranslateItem(MakingUnitCtrl.MakingUnitType.Armor, stepData.Name);
                     break;
 
                 case KotonohaIdManager.KotonohaId.UpSet:
@@ -629,7 +629,7 @@ namespace TELRIRIX.ProgLink.Combine
 
                 case KotonohaIdManager.KotonohaId.LoopEquipped:
                     // This loop repeats until both the sword and armor units are complete.
-                    isRepeat = !combineObjectsCtrl.IsCompletedSowrdAndArmor();
+                    isRepeat = !combineObjectsCtrl.IsCompletedSwordAndArmor();
                     isWait = true;
                     ReleaseWaitFlag(0.5f);
                     break;
@@ -687,11 +687,11 @@ namespace TELRIRIX.ProgLink.Combine
             // dropped, so the next entry into the loop starts a fresh count.
             if (fruitInfo == null)
             {
-                foreach (Vector2Int i in _listRepeatCounter)
+                foreach (Vector2Int counter in _listRepeatCounter)
                 {
-                    if (i.x == stepData.hashCode)
+                    if (counter.x == stepData.hashCode)
                     {
-                        _listRepeatCounter.Remove(i);
+                        _listRepeatCounter.Remove(counter);
                         // The break is required, because removing from a List while its foreach is
                         // still running would throw on the next iteration.
                         break;
@@ -706,12 +706,12 @@ namespace TELRIRIX.ProgLink.Combine
             {
                 if (_listRepeatCounter[i].x == stepData.hashCode)
                 {
-                    Vector2Int vector2Int = _listRepeatCounter[i];
-                    vector2Int.y--;
-                    _listRepeatCounter[i] = vector2Int;
+                    Vector2Int counter = _listRepeatCounter[i];
+                    counter.y--;
+                    _listRepeatCounter[i] = counter;
                     // A Number of 1 or less also stops on the first decrement, because the test is
                     // <= 0 rather than == 0.
-                    if (vector2Int.y <= 0)
+                    if (counter.y <= 0)
                     {
                         // Removing by value takes out the first equal Vector2Int. That is this
                         // entry, because each hashCode has at most one entry.
@@ -799,7 +799,7 @@ namespace TELRIRIX.ProgLink.Combine
         /// <summary>
         /// Called when the opening animation ends, to undo the first-start lock set in InitGame.
         /// </summary>
-        public void FinishOpningAnimation()
+        public void FinishOpeningAnimation()
         {
             stageUIBaseCtrl.LockControlPanel(false);
         }

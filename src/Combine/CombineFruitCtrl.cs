@@ -64,8 +64,8 @@ namespace TELRIRIX.ProgLink.Combine
             // deleteTarget keeps its earlier value.
             foreach (Transform item in inputUnitCtrl.items.transform)
             {
-                CombineFruitCtrl ikkkoScript = item.GetComponent<CombineFruitCtrl>();
-                if (tapFruit.FruitInfo.Id == ikkkoScript.FruitInfo.Id)
+                CombineFruitCtrl itemFruitCtrl = item.GetComponent<CombineFruitCtrl>();
+                if (tapFruit.FruitInfo.Id == itemFruitCtrl.FruitInfo.Id)
                 {
                     deleteTarget = item.gameObject;
                     break;
@@ -102,7 +102,7 @@ namespace TELRIRIX.ProgLink.Combine
         /// </summary>
         /// <param name="startPosition"></param>
         /// <param name="targetPosition"></param>
-        public void StartTakeAnimetion(Vector3 startPosition, Vector3 targetPosition)
+        public void StartTakeAnimation(Vector3 startPosition, Vector3 targetPosition)
         {
             // Both start methods ignore the startPosition argument and start from the current
             // position.
@@ -111,7 +111,7 @@ namespace TELRIRIX.ProgLink.Combine
             _isPlay = true;
         }
 
-        public void StartPutFruitAnimetion(Vector3 startPosition, Vector3 targetPosition)
+        public void StartPutFruitAnimation(Vector3 startPosition, Vector3 targetPosition)
         {
             _startPosition = transform.position;
             _targetPosition = targetPosition;
@@ -205,7 +205,7 @@ namespace TELRIRIX.ProgLink.Combine
         /// <summary>
         /// 実を弾ませるアニメーション再生。
         /// </summary>
-        public void PopFluit()
+        public void PopFruit()
         {
             animatorItem.SetTrigger("Pop");
         }

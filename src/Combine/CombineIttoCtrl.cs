@@ -75,7 +75,7 @@ namespace TELRIRIX.ProgLink.Combine
 
             // Hides this stage's reward gear until success; it must run after the destroys so it
             // does not touch destroyed objects.
-            SetActiveWeponAndArmor(false);
+            SetActiveWeaponAndArmor(false);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace TELRIRIX.ProgLink.Combine
         /// <summary>
         /// 武器を表示、防具を表示
         /// </summary>
-        public void SetActiveWeponAndArmor(bool isShow)
+        public void SetActiveWeaponAndArmor(bool isShow)
         {
             // The objects switched here must be exactly the ones Start kept for the same stage, or
             // a destroyed object is accessed.

@@ -64,7 +64,7 @@ namespace TELRIRIX.ProgLink.Combine
             this.Init();
 
             // The first Init plays the opening where the fruits are placed; the table is filled
-            // later by FinishOpningAnimation and not here.
+            // later by FinishOpeningAnimation and not here.
             if (this.isPlayOpeningAnimation)
             {
                 this.inputUnitCtrl.DeleteAll();
@@ -152,30 +152,30 @@ namespace TELRIRIX.ProgLink.Combine
         /// 
         /// 剣もしくは防具のエリア側に入力します。
         /// </summary>
-        public void TransrateItem(MakingUnitCtrl.MakingUnitType makingUnitType, string orderName)
+        public void TranslateItem(MakingUnitCtrl.MakingUnitType makingUnitType, string orderName)
         {
             Vector2Int result = this.filterUnitCtrl.GetLastItem();
             // An x of -1 means nothing is held; the put animation still plays and shows an X mark.
-            bool isExisteObj = 0 <= result.x;
-            if (isExisteObj)
+            bool isExistObj = 0 <= result.x;
+            if (isExistObj)
             {
-                GameObject nowFirstObj = filterUnitCtrl.GetItemObject(result.x);
+                GameObject lastObj = filterUnitCtrl.GetItemObject(result.x);
                 // A held Id that cannot be found as an object ends the method without any
                 // animation.
-                if (nowFirstObj == null)
+                if (lastObj == null)
                 {
                     return;
                 }
-                this.makingUnitCtrl.MoveItemToMakingUnit(nowFirstObj, makingUnitType);
+                this.makingUnitCtrl.MoveItemToMakingUnit(lastObj, makingUnitType);
             }
 
             if (makingUnitType == MakingUnitCtrl.MakingUnitType.Sword)
             {
-                combinePlayerCtrl.Play(CombinePlayerCtrl.ActionId.PutLeft, orderName, !isExisteObj);
+                combinePlayerCtrl.Play(CombinePlayerCtrl.ActionId.PutLeft, orderName, !isExistObj);
             }
             else
             {
-                combinePlayerCtrl.Play(CombinePlayerCtrl.ActionId.PutRight, orderName, !isExisteObj);
+                combinePlayerCtrl.Play(CombinePlayerCtrl.ActionId.PutRight, orderName, !isExistObj);
             }
         }
 
@@ -203,12 +203,12 @@ namespace TELRIRIX.ProgLink.Combine
         {
             // Success wins even when the table is empty; fail only when no fruits remain and the
             // gear is unfinished.
-            if (this.makingUnitCtrl.IsCompletedSowrdAndArmor())
+            if (this.makingUnitCtrl.IsCompletedSwordAndArmor())
             {
                 return StageCtrl.StageProgress.Success;
             }
             else if (this.inputUnitCtrl.GetAllItems().Count == 0
-                && !this.makingUnitCtrl.IsCompletedSowrdAndArmor())
+                && !this.makingUnitCtrl.IsCompletedSwordAndArmor())
             {
                 return StageCtrl.StageProgress.Feild;
             }
@@ -262,9 +262,9 @@ namespace TELRIRIX.ProgLink.Combine
             return this.inputUnitCtrl.GetAllItems().Count;
         }
 
-        public bool IsCompletedSowrdAndArmor()
+        public bool IsCompletedSwordAndArmor()
         {
-            return this.makingUnitCtrl.IsCompletedSowrdAndArmor();
+            return this.makingUnitCtrl.IsCompletedSwordAndArmor();
         }
 
         /// <summary>
@@ -282,11 +282,11 @@ namespace TELRIRIX.ProgLink.Combine
         /// ↳
         /// 七つの実を置く演出が再生完了したことを告知する。
         /// </summary>
-        public void FinishOpningAnimation()
+        public void FinishOpeningAnimation()
         {
             // Called after the opening animation; refills the table with Init(true) only after the
             // fruits are placed.
-            this.combineCtrl.FinishOpningAnimation();
+            this.combineCtrl.FinishOpeningAnimation();
             this.inputUnitCtrl.Init(true);
         }
     }

@@ -73,7 +73,7 @@ namespace TELRIRIX.ProgLink.Combine
         public void Init()
         {
             this.ittoVer4Animator.SetTrigger("Init");
-            this.combineIttoCtrl.SetActiveWeponAndArmor(false);
+            this.combineIttoCtrl.SetActiveWeaponAndArmor(false);
 
             this.IsPlaying = false;
         }
@@ -146,7 +146,7 @@ namespace TELRIRIX.ProgLink.Combine
             if (name == "PutFruits")
             {
                 Debug.Log("オープニングアニメーション再生完了処理を行う");
-                this.combineObjectsCtrl.FinishOpningAnimation();
+                this.combineObjectsCtrl.FinishOpeningAnimation();
             }
         }
 
@@ -183,7 +183,7 @@ namespace TELRIRIX.ProgLink.Combine
                 Destroy(obj, 4f);
             }));
             StartCoroutine(Coroutine(2f, () => {
-                combineIttoCtrl.SetActiveWeponAndArmor(true);
+                combineIttoCtrl.SetActiveWeaponAndArmor(true);
             }));
         }
 

@@ -21,8 +21,8 @@ namespace TELRIRIX.ProgLink.Combine
         public AudioClip clipDivisionAllItem;
         public GameObject effectSmoke;
 
-        int devisionA;
-        int devisionB;
+        int divisionA;
+        int divisionB;
         int maxItemId;
 
         public bool IsPlaying { get; set; } = false;
@@ -47,18 +47,18 @@ namespace TELRIRIX.ProgLink.Combine
             //分割する前のフルーツを消す
             DestroyImmediate(item);
             //分割後の値を取得
-            GetDevisionResult(itemNumber);
+            GetDivisionResult(itemNumber);
             //フルーツのID取得
             GetItemId();
             //分割後を生成
-            FruitInfo fruitInfoA = new FruitInfo(maxItemId, devisionA, fruitInfo.Color, fruitInfo.IsDirty);
+            FruitInfo fruitInfoA = new FruitInfo(maxItemId, divisionA, fruitInfo.Color, fruitInfo.IsDirty);
             // Both halves are inserted at the destroyed fruit's sibling index, so B lands before A
             // and the pair takes the old fruit's place in the row.
             InstantiateItem(fruitInfoA, siblingIndex);
             //フルーツのID取得
             GetItemId();
             //分割後を生成
-            FruitInfo fruitInfoB = new FruitInfo(maxItemId, devisionB, fruitInfo.Color, fruitInfo.IsDirty);
+            FruitInfo fruitInfoB = new FruitInfo(maxItemId, divisionB, fruitInfo.Color, fruitInfo.IsDirty);
             InstantiateItem(fruitInfoB, siblingIndex);
             //アイテム並び替え
             LineUpItem();
@@ -76,22 +76,22 @@ namespace TELRIRIX.ProgLink.Combine
         /// 分割した値を取得する
         /// </summary>
         /// <param name="itemNumber"></param>
-        void GetDevisionResult(int itemNumber)
+        void GetDivisionResult(int itemNumber)
         {
             // Integer division rounds down, so an odd value gives the extra one to B: 5 splits
             // into A=2 and B=3, and 4 splits into 2 and 2.
-            int devidNumber = itemNumber / 2;
+            int halfNumber = itemNumber / 2;
 
             //値が奇数の場合、片方に足して、偶数にする
             if (itemNumber % 2 == 0)
             {
-                devisionA = devidNumber;
-                devisionB = devidNumber;
+                divisionA = halfNumber;
+                divisionB = halfNumber;
             }
             else
             {
-                devisionA = devidNumber;
-                devisionB = devidNumber + 1;
+                divisionA = halfNumber;
+                divisionB = halfNumber + 1;
             }
         }
 
@@ -156,7 +156,7 @@ namespace TELRIRIX.ProgLink.Combine
             //兄弟設定
             obj.transform.SetSiblingIndex(siblingIndex);
             //フルーツ出現
-            obj.GetComponent<CombineFruitCtrl>().PopFluit();
+            obj.GetComponent<CombineFruitCtrl>().PopFruit();
         }
 
         /// <summary>
@@ -177,15 +177,13 @@ namespace TELRIRIX.ProgLink.Combine
         void LineUpItem()
         {
             float distance = 2.0f;
-            // The row is centred on the parent: with 3 fruits, addY = (3-1)/2*2 = 2, giving x
+            // The row is centred on the parent: with 3 fruits, offsetX = (3-1)/2*2 = 2, giving x
             // positions -2, 0 and 2.
-            float addY = (items.transform.childCount - 1f) / 2f * distance;
+            float offsetX = (items.transform.childCount - 1f) / 2f * distance;
             for (int i = 0; i < items.transform.childCount; i++)
             {
                 var traItem = items.transform.GetChild(i);
-                // pos is read but never used; only the local position is written.
-                Vector3 pos = traItem.position;
-                traItem.localPosition = new Vector3(distance * i - addY, 0f, 0f);
+                traItem.localPosition = new Vector3(distance * i - offsetX, 0f, 0f);
             }
         }
 
@@ -249,9 +247,9 @@ namespace TELRIRIX.ProgLink.Combine
 
             // For int arguments Random.Range excludes the maximum, so every index from 0 to
             // childCount-1 can be chosen.
-            int randam = Random.Range(0, items.transform.childCount);
-            itemIdAndNumber.x = items.transform.GetChild(randam).GetComponent<CombineFruitCtrl>().FruitInfo.Id;
-            itemIdAndNumber.y = items.transform.GetChild(randam).GetComponent<CombineFruitCtrl>().FruitInfo.Number;
+            int randomIndex = Random.Range(0, items.transform.childCount);
+            itemIdAndNumber.x = items.transform.GetChild(randomIndex).GetComponent<CombineFruitCtrl>().FruitInfo.Id;
+            itemIdAndNumber.y = items.transform.GetChild(randomIndex).GetComponent<CombineFruitCtrl>().FruitInfo.Number;
 
             return itemIdAndNumber;
         }
@@ -366,9 +364,9 @@ namespace TELRIRIX.ProgLink.Combine
         void Swap(List<CombineFruitCtrl> itemFruitCtrls, int nextIndex, int n)
         {
             // When nextIndex equals n, this swap leaves the list unchanged.
-            CombineFruitCtrl tempCard = itemFruitCtrls[nextIndex];
+            CombineFruitCtrl temp = itemFruitCtrls[nextIndex];
             itemFruitCtrls[nextIndex] = itemFruitCtrls[n];
-            itemFruitCtrls[n] = tempCard;
+            itemFruitCtrls[n] = temp;
         }
 
         /// <summary>
@@ -431,7 +429,7 @@ namespace TELRIRIX.ProgLink.Combine
             GameObject itemObj = GetItemObject(itemId);
 
             //出現アニメーション
-            itemObj.GetComponent<CombineFruitCtrl>().StartTakeAnimetion(itemObj.transform.position, filterUnit.position);
+            itemObj.GetComponent<CombineFruitCtrl>().StartTakeAnimation(itemObj.transform.position, filterUnit.position);
             PlayOrbMoveSE();
 
             _coroutine = StartCoroutine(Coroutine(2.0f, () =>

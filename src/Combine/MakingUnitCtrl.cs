@@ -38,7 +38,7 @@ namespace TELRIRIX.ProgLink.Combine
         public Text textSignBoardRBCount;                   //鎧判定の数値（右上）
 
         public bool IsPlaying { get; set; } = false;
-        public bool IsExistSowrd { get; set; } = false;
+        public bool IsExistSword { get; set; } = false;
         public bool IsExistArmor { get; set; } = false;
         Coroutine _coroutine;
 
@@ -90,7 +90,7 @@ namespace TELRIRIX.ProgLink.Combine
                 // Resetting a stand also fires its animator's Init trigger and clears that stand's
                 // completed flag.
                 animatorMakingUnitA.SetTrigger("Init");
-                IsExistSowrd = false;
+                IsExistSword = false;
             }
             else
             {
@@ -117,7 +117,7 @@ namespace TELRIRIX.ProgLink.Combine
             int itemCount = (makingUnitType == MakingUnitType.Sword) ? makingUnitSwordItems.childCount : makingUnitArmorItems.childCount;
 
             // The first item drops straight onto the stand, while later ones aim 1.5 units higher.
-            item.GetComponent<CombineFruitCtrl>().StartPutFruitAnimetion(item.transform.position, transformItems.position + ((itemCount == 0) ? Vector3.zero : Vector3.up * 1.5f));
+            item.GetComponent<CombineFruitCtrl>().StartPutFruitAnimation(item.transform.position, transformItems.position + ((itemCount == 0) ? Vector3.zero : Vector3.up * 1.5f));
             GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
 
             // The result is judged after 3 seconds, once the put animation has had time to finish.
@@ -132,7 +132,7 @@ namespace TELRIRIX.ProgLink.Combine
                 LineUpItem();
 
                 //完成している場合はブラッシュ出現
-                if (makingUnitType == MakingUnitType.Sword && IsExistSowrd)
+                if (makingUnitType == MakingUnitType.Sword && IsExistSword)
                 {
                     // Placing another fruit on a stand that is already completed blasts it and
                     // resets that stand.
@@ -156,7 +156,7 @@ namespace TELRIRIX.ProgLink.Combine
                     // IsPlaying is left true after a success and is cleared by
                     // MakingUnitStumpCtrl.SetAnimationOver, presumably as an animation event.
                     animatorMakingUnitA.SetTrigger("SuccessSowrd");
-                    IsExistSowrd = true;
+                    IsExistSword = true;
                 }
                 else if (IsCompletedStandBlue())
                 {
@@ -321,9 +321,9 @@ namespace TELRIRIX.ProgLink.Combine
         /// 剣と鎧の判定済みかどうか
         /// </summary>
         /// <returns></returns>
-        public bool IsCompletedSowrdAndArmor()
+        public bool IsCompletedSwordAndArmor()
         {
-            return IsExistSowrd && IsExistArmor;
+            return IsExistSword && IsExistArmor;
         }
 
         //----------------------------------------------------------------------------------

@@ -62,7 +62,7 @@ namespace TELRIRIX.ProgLink.Combine
         {
             // colRate moves between 0 and 2, so the panel pulses from black to twice its base
             // colour, roughly every 1.6 seconds in unscaled time.
-            float colRate = (Mathf.Sin(Time.unscaledTime * 4f) + 1f) * 1f;
+            float colRate = Mathf.Sin(Time.unscaledTime * 4f) + 1f;
             meshRendererPanel.material.color = new Color(colorBase.r * colRate, colorBase.g * colRate, colorBase.b * colRate, colorBase.a);
         }
     }
