@@ -102,7 +102,7 @@ public class DummyParentCtrl : MonoBehaviour
         foreach (string cap in defaultConditions)
         {
             // Condition ids run from 200 to 206, one per array element.
-            conditions.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)(0 + n)));
+            conditions.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)n));
             n++;
         }
         // All conditions go into a single If entry whose own id is None.
@@ -124,7 +124,7 @@ public class DummyParentCtrl : MonoBehaviour
         foreach (string cap in defaultLoops)
         {
             // Loop ids run from 302 to 308 (the loop group starts at 302).
-            times.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)(0 + n)));
+            times.Add(new ConditionsInfo((KotonohaIdManager.KotonohaId)n));
             n++;
         }
         // As with If, one Loop entry with id None carries all seven choices.

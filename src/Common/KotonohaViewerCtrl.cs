@@ -24,11 +24,11 @@ namespace TELRIRIX.ProgLink.Common
 
         public void ShowOrder(string kotonohaName, bool isShowX = false)
         {
-            GameObject eff = GameObject.Instantiate(prefabBalloon, transform) as GameObject;
-            eff.GetComponent<OrderDisplayCtrl>().SetText(kotonohaName, true, isShowX);
+            GameObject balloon = GameObject.Instantiate(prefabBalloon, transform);
+            balloon.GetComponent<OrderDisplayCtrl>().SetText(kotonohaName, true, isShowX);
             // The balloon is shrunk after it is created, so its scale is 0.4 times the prefab's
             // scale.
-            eff.transform.localScale *= 0.4f;
+            balloon.transform.localScale *= 0.4f;
         }
     }
 }

@@ -40,8 +40,8 @@ namespace TELRIRIX.ProgLink.Common
         {
             // Length - 1 leaves out the last declared stage name. The cast from i assumes the enum
             // values run 0, 1, 2... in declaration order.
-            var maxBoxCount = Enum.GetNames(typeof(StageIdManager.StageIdEnum)).Length - 1;
-            for (int i = 0; i < maxBoxCount; i++)
+            var stageIdCount = Enum.GetNames(typeof(StageIdManager.StageIdEnum)).Length - 1;
+            for (int i = 0; i < stageIdCount; i++)
             {
                 var stageId = ((StageIdManager.StageIdEnum)i).ToString();
                 // 各ステージのプログラムのセーブデータを削除
@@ -240,12 +240,12 @@ namespace TELRIRIX.ProgLink.Common
         public static float GetSoundVolume()
         {
             // Reads as full volume (1) until a value is saved.
-            return PlayerPrefs.GetFloat($"SoundVolume", 1f);
+            return PlayerPrefs.GetFloat("SoundVolume", 1f);
         }
 
         public static void SaveSoundVolume(float soundVolume)
         {
-            PlayerPrefs.SetFloat($"SoundVolume", soundVolume);
+            PlayerPrefs.SetFloat("SoundVolume", soundVolume);
         }
     }
 }

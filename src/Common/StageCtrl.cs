@@ -399,7 +399,7 @@ namespace TELRIRIX.ProgLink.Common
                     {
                         // The return index is pushed before jumping to the function header.
                         _functionEndBackStepIndexStack.Push(nowStepIndex + 1);
-                        nextStepIndex = GetFuncsionStepIndex(stepData.kotonohaId);
+                        nextStepIndex = GetFunctionStepIndex(stepData.kotonohaId);
                         if (nextStepIndex == -1)
                         {
                             Debug.LogWarning($"関数が見つからない:{stepData.kotonohaId.ToString()}");
@@ -465,10 +465,10 @@ namespace TELRIRIX.ProgLink.Common
         private bool IsFunctionCall(StepData stepData)
         {
             // Any Function header with the same id makes the Order a call.
-            foreach (var i in stepDataList)
+            foreach (var step in stepDataList)
             {
-                if (i.kotonohaType == KotonohaIdManager.KotonohaType.Function &&
-                    i.kotonohaId == stepData.kotonohaId)
+                if (step.kotonohaType == KotonohaIdManager.KotonohaType.Function &&
+                    step.kotonohaId == stepData.kotonohaId)
                 {
                     return true;
                 }
@@ -476,7 +476,7 @@ namespace TELRIRIX.ProgLink.Common
             return false;
         }
 
-        private int GetFuncsionStepIndex(KotonohaIdManager.KotonohaId kotonohaId)
+        private int GetFunctionStepIndex(KotonohaIdManager.KotonohaId kotonohaId)
         {
             for (int i = 0; i < stepDataList.Count; i++)
             {

@@ -117,7 +117,7 @@ namespace TELRIRIX.ProgLink.Common
         /// There is one entry per valid id and level pair, except Tutorial_1. Entries are ordered
         /// by id, then Normal, Addition, Special, and this order drives LastUnlockStageId.
         /// </summary>
-        private static List<StageStatus> testlistStageStatus = new List<StageStatus>();
+        private static List<StageStatus> listStageStatus = new List<StageStatus>();
 
         public static previouStatusEnum NowPreviouStatus = previouStatusEnum.None;
 
@@ -130,12 +130,11 @@ namespace TELRIRIX.ProgLink.Common
             // Locked Addition or Special entries do not stop the walk. An empty list returns None.
             get
             {
-                StageIdEnum lastStageId;
-                lastStageId = StageIdEnum.None;
-                foreach (var item in testlistStageStatus)
+                StageIdEnum lastStageId = StageIdEnum.None;
+                foreach (var item in listStageStatus)
                 {
                     if (item.id != StageIdEnum.None
-                        && item.id != 0
+                        && item.id != StageIdEnum.Tutorial_1
                         && item.id != StageIdEnum.Stage_1_4
                         && item.id != StageIdEnum.Stage_2_4
                         && item.id != StageIdEnum.Stage_3_4)
@@ -476,7 +475,7 @@ namespace TELRIRIX.ProgLink.Common
                 // A list loaded from JSON holds only the entries that were saved. Pairs added to
                 // IsExistStage later will be missing, GetStatus will return None for them, and
                 // SetStatus will ignore them.
-                testlistStageStatus = JsonUtility.FromJson<StageStatusList>(json).listStageStatus;
+                listStageStatus = JsonUtility.FromJson<StageStatusList>(json).listStageStatus;
             }
         }
 
@@ -485,7 +484,7 @@ namespace TELRIRIX.ProgLink.Common
         {
             // Rebuilds the list from scratch, so any progress in memory for the current player is
             // discarded.
-            testlistStageStatus.Clear();
+            listStageStatus.Clear();
             foreach (StageIdEnum id in Enum.GetValues(typeof(StageIdEnum)))
             {
                 // Tutorial_1 never gets an entry. Its status therefore reads as None even though
@@ -495,7 +494,7 @@ namespace TELRIRIX.ProgLink.Common
                 {
                     if (level == StageLevelEnum.None) continue;
                     if (IsExistStage(id, level))
-                        testlistStageStatus.Add(new StageStatus(id, level, StageStatusType.Locked));
+                        listStageStatus.Add(new StageStatus(id, level, StageStatusType.Locked));
                 }
             }
             // Stage_1_1 Normal is the only stage open on a fresh start, and it opens as
@@ -505,13 +504,13 @@ namespace TELRIRIX.ProgLink.Common
         }
 
         /*
-            設定したかったら　testlistStageStatus[].status に値を入れればいいだけですわ
+            設定したかったら　listStageStatus[].status に値を入れればいいだけですわ
         */
         private static void SetStatus(StageIdEnum stageId, StageLevelEnum stageLevel, StageStatusType stageStatus)
         {
             // Changes only the first matching entry. A pair with no entry, such as Tutorial_1 or
             // Stage_3_1 Special, is silently ignored with no error.
-            foreach (var item in testlistStageStatus)
+            foreach (var item in listStageStatus)
             {
                 if (item.id == stageId && item.level == stageLevel)
                 {
@@ -527,7 +526,7 @@ namespace TELRIRIX.ProgLink.Common
             if (!IsExistStage(stageId, stageLevel)) return StageStatusType.None;
             StageStatusType status = StageStatusType.None;
 
-            foreach (var item in testlistStageStatus)
+            foreach (var item in listStageStatus)
             {
                 if (item.id == stageId && item.level == stageLevel)
                 {
@@ -541,12 +540,12 @@ namespace TELRIRIX.ProgLink.Common
         private static void SaveStageStatus()
         {
             // 配列をJSON形式に変換
-            var jsonText = JsonUtility.ToJson(new StageStatusList(testlistStageStatus));
+            var jsonText = JsonUtility.ToJson(new StageStatusList(listStageStatus));
             // Guards against an empty or near-empty serialization. The save is skipped, and the
             // stored data for this player stays as it was.
             if (jsonText.Length < 10)
             {
-                Debug.LogWarning("JSON形式への変換に失敗しました testlistStageStatus.Count:" + testlistStageStatus.Count);
+                Debug.LogWarning("JSON形式への変換に失敗しました listStageStatus.Count:" + listStageStatus.Count);
                 return;
             }
 
@@ -562,7 +561,7 @@ namespace TELRIRIX.ProgLink.Common
             // The count in the warning is for the current player's list, not for playerId.
             if (json.Length < 10)
             {
-                Debug.LogWarning("JSON形式への変換に失敗しました testlistStageStatus.Count:" + testlistStageStatus.Count);
+                Debug.LogWarning("JSON形式への変換に失敗しました listStageStatus.Count:" + listStageStatus.Count);
                 return;
             }
 

@@ -89,9 +89,9 @@ namespace TELRIRIX.ProgLink.Common
 
 		private void Update()
 		{
-			Vector2 sizeDelta = ((RectTransform)base.transform).sizeDelta;
+			Vector2 sizeDelta = ((RectTransform)transform).sizeDelta;
 			// The camera rect is only recomputed when the panel size changes, not every frame.
-			if (!(_sizeDelta == sizeDelta))
+			if (_sizeDelta != sizeDelta)
 			{
 				Rect rect = Camera.main.rect;
 				rect.x = 0f;
@@ -106,9 +106,9 @@ namespace TELRIRIX.ProgLink.Common
 		public void Init()
 		{
 			fastButtonCtrl.InitTimeScale();
-			GameObject obj = UnityEngine.Object.Instantiate(prefabSceneSwitchFader, base.transform);
-			SceneSwitchFaderCtrl component = obj.GetComponent<SceneSwitchFaderCtrl>();
-			component.StartFadeIn(0.5f, "");
+			GameObject obj = Instantiate(prefabSceneSwitchFader, transform);
+			SceneSwitchFaderCtrl sceneSwitchFaderCtrl = obj.GetComponent<SceneSwitchFaderCtrl>();
+			sceneSwitchFaderCtrl.StartFadeIn(0.5f, "");
 			objBackButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1);
 			objLinkleButton.SetActive(StageIdManager.NowStageId != StageIdManager.StageIdEnum.Tutorial_1);
 			ResetUI();
@@ -145,35 +145,35 @@ namespace TELRIRIX.ProgLink.Common
 		{
 			fastButtonCtrl.InitTimeScale();
 			imageControlPanelShadowImage.enabled = false;
-			StageCtrl[] array = UnityEngine.Object.FindObjectsOfType<StageCtrl>();
-			if (1 <= array.Length)
+			StageCtrl[] stageCtrls = FindObjectsOfType<StageCtrl>();
+			if (1 <= stageCtrls.Length)
 			{
-				stageCtrl = UnityEngine.Object.FindObjectsOfType<StageCtrl>()[0];
+				stageCtrl = FindObjectsOfType<StageCtrl>()[0];
 			}
 			// The program form is created once under the parent and found again by its name.
-			if (base.transform.parent.Find("ProgramForm") == null)
+			if (transform.parent.Find("ProgramForm") == null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(prefabProgramForm, base.transform.parent);
-				gameObject.SetActive(value: false);
-				gameObject.name = "ProgramForm";
-				_programFormCtrl = gameObject.GetComponent<ProgramForm.ProgramFormCtrl>();
+				GameObject objProgramForm = Instantiate(prefabProgramForm, transform.parent);
+				objProgramForm.SetActive(false);
+				objProgramForm.name = "ProgramForm";
+				_programFormCtrl = objProgramForm.GetComponent<ProgramForm.ProgramFormCtrl>();
 				_programFormCtrl.stageUICtrl = this;
 			}
 			if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
 			{
-				_tutorialUICtrl = base.transform.parent.Find("TutorialUI").GetComponent<Collect.TutorialUICtrl>();
+				_tutorialUICtrl = transform.parent.Find("TutorialUI").GetComponent<Collect.TutorialUICtrl>();
 				_tutorialUICtrl.FocusOnUI(Collect.TutorialUICtrl.TutorialPageId.PanelEx00);
 			}
 			if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_1_3 || StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_2_3)
 			{
 				if (objMovieButton != null)
 				{
-					objMovieButton.SetActive(value: true);
+					objMovieButton.SetActive(true);
 				}
 			}
 			else if (objMovieButton != null)
 			{
-				objMovieButton.SetActive(value: false);
+				objMovieButton.SetActive(false);
 			}
 		}
 
@@ -181,7 +181,7 @@ namespace TELRIRIX.ProgLink.Common
 		{
 			foreach (Transform item in scrollRect.content)
 			{
-				UnityEngine.Object.Destroy(item.gameObject);
+				Destroy(item.gameObject);
 			}
 		}
 
@@ -201,7 +201,7 @@ namespace TELRIRIX.ProgLink.Common
 			_stepList = stepList;
 			// Shows a copy of the editor's assembled program, with raycasts off so the copy is
 			// display only.
-			GameObject obj = UnityEngine.Object.Instantiate(_programFormCtrl.assembleRootCtrl.gameObject, scrollRect.content);
+			GameObject obj = Instantiate(_programFormCtrl.assembleRootCtrl.gameObject, scrollRect.content);
 			obj.GetComponent<ProgramForm.AssembleRootCtrl>().SetRaycastCanvasGroup(isRaycast: false);
 			obj.GetComponent<VerticalLayoutGroup>().padding = new RectOffset(0, 0, 0, 0);
 			_programList = obj;
@@ -211,10 +211,10 @@ namespace TELRIRIX.ProgLink.Common
 
 		private void SetRaycastTargetOff(GameObject obj)
 		{
-			Image component = obj.GetComponent<Image>();
-			if (component != null)
+			Image image = obj.GetComponent<Image>();
+			if (image != null)
 			{
-				component.raycastTarget = false;
+				image.raycastTarget = false;
 			}
 			foreach (Transform item in obj.transform)
 			{
@@ -227,19 +227,19 @@ namespace TELRIRIX.ProgLink.Common
 		/// </summary>
 		public int GetStepDataCount(KotonohaIdManager.KotonohaId stepDataID)
 		{
-			int num = 0;
+			int count = 0;
 			if (_stepList == null)
 			{
-				return num;
+				return count;
 			}
 			for (int i = 0; i < _stepList.Count; i++)
 			{
 				if (_stepList[i].kotonohaId == stepDataID && !_stepList[i].isEndBlock)
 				{
-					num++;
+					count++;
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -253,20 +253,20 @@ namespace TELRIRIX.ProgLink.Common
 			{
 				return list;
 			}
-			bool flag = false;
+			bool isInBlock = false;
 			for (int i = 0; i < _stepList.Count; i++)
 			{
 				if (_stepList[i].kotonohaId == stepDataID && _stepList[i].isEndBlock)
 				{
 					break;
 				}
-				if (flag)
+				if (isInBlock)
 				{
 					list.Add(_stepList[i]);
 				}
 				if (_stepList[i].kotonohaId == stepDataID)
 				{
-					flag = true;
+					isInBlock = true;
 				}
 			}
 			return list;
@@ -288,48 +288,48 @@ namespace TELRIRIX.ProgLink.Common
 		{
 			// Only the first of these components found on the object is used, checked in this
 			// order.
-			ProgramForm.StepItemCtrl component = obj.GetComponent<ProgramForm.StepItemCtrl>();
-			ProgramForm.ConditionsFrameCtrl component2 = obj.GetComponent<ProgramForm.ConditionsFrameCtrl>();
-			ProgramForm.FunctionFrameCtrl component3 = obj.GetComponent<ProgramForm.FunctionFrameCtrl>();
-			float num = 0f;
-			bool flag = false;
-			if (component != null)
+			ProgramForm.StepItemCtrl stepItemCtrl = obj.GetComponent<ProgramForm.StepItemCtrl>();
+			ProgramForm.ConditionsFrameCtrl conditionsFrameCtrl = obj.GetComponent<ProgramForm.ConditionsFrameCtrl>();
+			ProgramForm.FunctionFrameCtrl functionFrameCtrl = obj.GetComponent<ProgramForm.FunctionFrameCtrl>();
+			float itemY = 0f;
+			bool isHighlight = false;
+			if (stepItemCtrl != null)
 			{
-				flag = component.hashCode == hashCode;
-				num = component.transform.position.y;
-				component.SetHighlight(flag);
+				isHighlight = stepItemCtrl.hashCode == hashCode;
+				itemY = stepItemCtrl.transform.position.y;
+				stepItemCtrl.SetHighlight(isHighlight);
 			}
-			else if (component2 != null)
+			else if (conditionsFrameCtrl != null)
 			{
 				// Condition and function frames stay unhighlighted when the end block is the
 				// current step; plain step items ignore isEndBlock.
-				flag = component2.hashCode == hashCode && !isEndBlock;
-				num = component2.transform.position.y;
-				component2.SetHighlight(flag);
+				isHighlight = conditionsFrameCtrl.hashCode == hashCode && !isEndBlock;
+				itemY = conditionsFrameCtrl.transform.position.y;
+				conditionsFrameCtrl.SetHighlight(isHighlight);
 			}
-			else if (component3 != null)
+			else if (functionFrameCtrl != null)
 			{
-				flag = component3.hashCode == hashCode && !isEndBlock;
-				num = component3.transform.position.y;
-				component3.SetHighlight(flag);
+				isHighlight = functionFrameCtrl.hashCode == hashCode && !isEndBlock;
+				itemY = functionFrameCtrl.transform.position.y;
+				functionFrameCtrl.SetHighlight(isHighlight);
 			}
 			// Scrolls just enough to bring the highlighted item back between topPosition and
 			// bottomPosition.
-			if (flag)
+			if (isHighlight)
 			{
-				if (topPosition.position.y < num)
+				if (topPosition.position.y < itemY)
 				{
 					// With the item at y 520 and the top marker at 500, the content moves down by
 					// 20.
-					float num2 = num - topPosition.position.y;
-					scrollRect.content.transform.position = new Vector3(scrollRect.content.transform.position.x, scrollRect.content.transform.position.y - num2, scrollRect.content.transform.position.z);
+					float overTop = itemY - topPosition.position.y;
+					scrollRect.content.transform.position = new Vector3(scrollRect.content.transform.position.x, scrollRect.content.transform.position.y - overTop, scrollRect.content.transform.position.z);
 				}
-				else if (num < bottomPosition.position.y)
+				else if (itemY < bottomPosition.position.y)
 				{
 					// This difference is negative below the bottom marker, so subtracting it moves
 					// the content up.
-					float num3 = num - bottomPosition.position.y;
-					scrollRect.content.transform.position = new Vector3(scrollRect.content.transform.position.x, scrollRect.content.transform.position.y - num3, scrollRect.content.transform.position.z);
+					float underBottom = itemY - bottomPosition.position.y;
+					scrollRect.content.transform.position = new Vector3(scrollRect.content.transform.position.x, scrollRect.content.transform.position.y - underBottom, scrollRect.content.transform.position.z);
 				}
 			}
 			foreach (Transform item in obj.transform)
@@ -376,7 +376,7 @@ namespace TELRIRIX.ProgLink.Common
 				stageCtrl.Stop(isInitialize: false);
 			}
 			Input.multiTouchEnabled = false;
-			_programFormCtrl.gameObject.SetActive(value: true);
+			_programFormCtrl.gameObject.SetActive(true);
 		}
 
 		public void OnPlayButton()
@@ -417,9 +417,9 @@ namespace TELRIRIX.ProgLink.Common
 
 		public void BackStageSelect()
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(prefabSceneSwitchFader, base.transform);
-			SceneSwitchFaderCtrl component = obj.GetComponent<SceneSwitchFaderCtrl>();
-			component.StartFadeOut(0.5f, "");
+			GameObject obj = Instantiate(prefabSceneSwitchFader, transform);
+			SceneSwitchFaderCtrl sceneSwitchFaderCtrl = obj.GetComponent<SceneSwitchFaderCtrl>();
+			sceneSwitchFaderCtrl.StartFadeOut(0.5f, "");
 			// The wait matches the 0.5-second fade-out, so the stage switch happens once the
 			// screen is covered.
 			StartCoroutine(Coroutine(0.5f, delegate
@@ -468,26 +468,26 @@ namespace TELRIRIX.ProgLink.Common
 		public void ShowResult(bool isSuccess, string stageName, float waitTime)
 		{
 			fastButtonCtrl.InitTimeScale();
-			bool isLocked = StageIdManager.GetStageStatus(StageIdManager.GetNextStageId(StageIdManager.NowStageId), StageIdManager.StageLevelEnum.Normal) == StageIdManager.StageStatusType.Locked;
-			bool isLocked2 = StageIdManager.GetStageStatus(StageIdManager.NowStageId, StageIdManager.StageLevelEnum.Addition) == StageIdManager.StageStatusType.Locked;
+			bool isNextStageLocked = StageIdManager.GetStageStatus(StageIdManager.GetNextStageId(StageIdManager.NowStageId), StageIdManager.StageLevelEnum.Normal) == StageIdManager.StageStatusType.Locked;
+			bool isAdditionLocked = StageIdManager.GetStageStatus(StageIdManager.NowStageId, StageIdManager.StageLevelEnum.Addition) == StageIdManager.StageStatusType.Locked;
 			// Outside Normal level the result screen treats the next stage and the bonus stage as
 			// unlocked.
 			if (StageIdManager.NowStageLevel != StageIdManager.StageLevelEnum.Normal)
 			{
-				isLocked = false;
-				isLocked2 = false;
+				isNextStageLocked = false;
+				isAdditionLocked = false;
 			}
 			// Clearing 2_1 or 3_1 at Normal level shows the bonus stage button right away, without
 			// waiting for Init.
 			if (isSuccess && StageIdManager.NowStageLevel == StageIdManager.StageLevelEnum.Normal && (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_2_1 || StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_3_1))
 			{
-				objAdditionStageButton.SetActive(value: true);
+				objAdditionStageButton.SetActive(true);
 			}
 			if (isSuccess)
 			{
 				StageIdManager.SetMissionSucceeded();
 			}
-			UnityEngine.Object.Instantiate(prefabResultUI, base.transform.parent).GetComponent<ResultUICtrl>().ShowResult(isSuccess, stageName, waitTime, isLocked, isLocked2);
+			Instantiate(prefabResultUI, transform.parent).GetComponent<ResultUICtrl>().ShowResult(isSuccess, stageName, waitTime, isNextStageLocked, isAdditionLocked);
 			Debug.Log("説明ボタンのリンクルを鼓動させる");
 			if (animatorLinkleButton.isActiveAndEnabled)
 			{
@@ -534,18 +534,18 @@ namespace TELRIRIX.ProgLink.Common
 		public void PopupBackAlertCanvas()
 		{
 			fastButtonCtrl.InitTimeScale();
-			GameObject obj = UnityEngine.Object.Instantiate(prefabAlertCanvas, base.transform.parent);
+			GameObject obj = Instantiate(prefabAlertCanvas, transform.parent);
 			obj.name = "BackAlertCanvas";
-			AlertCanvasCtrl component = obj.GetComponent<AlertCanvasCtrl>();
-			component.PopupMode = AlertCanvasCtrl.PopupModeType.BackStageSelect;
+			AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
+			alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.BackStageSelect;
 			// The confirm text depends on the previous screen: the title or stage select.
 			if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
 			{
-				component.SetInfoText("タイトルへもどります。\nよろしいですか？");
+				alertCanvasCtrl.SetInfoText("タイトルへもどります。\nよろしいですか？");
 			}
 			else
 			{
-				component.SetInfoText("ステージセレクトへ\nもどります。\nよろしいですか？");
+				alertCanvasCtrl.SetInfoText("ステージセレクトへ\nもどります。\nよろしいですか？");
 			}
 		}
 
@@ -554,7 +554,7 @@ namespace TELRIRIX.ProgLink.Common
 			Debug.Log("観察動画パネルを表示する");
 			if (objMoviePanel != null)
 			{
-				objMoviePanel.SetActive(value: true);
+				objMoviePanel.SetActive(true);
 			}
 		}
 
@@ -564,9 +564,9 @@ namespace TELRIRIX.ProgLink.Common
 			string sceneName = StageIdManager.GetSceneName(StageIdManager.NowStageId);
 			// The level is set before loading, so the reloaded scene starts at Addition level.
 			StageIdManager.NowStageLevel = StageIdManager.StageLevelEnum.Addition;
-			GameObject obj = UnityEngine.Object.Instantiate(prefabSceneSwitchFader);
-			SceneSwitchFaderCtrl component = obj.GetComponent<SceneSwitchFaderCtrl>();
-			component.StartLoadScene(sceneName, 1f, "よみこみ中...");
+			GameObject obj = Instantiate(prefabSceneSwitchFader);
+			SceneSwitchFaderCtrl sceneSwitchFaderCtrl = obj.GetComponent<SceneSwitchFaderCtrl>();
+			sceneSwitchFaderCtrl.StartLoadScene(sceneName, 1f, "よみこみ中...");
 		}
 
 		public void StopLinkleBeat()
