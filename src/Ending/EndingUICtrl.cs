@@ -23,7 +23,7 @@ namespace TELRIRIX.ProgLink.Ending
         private void Start()
         {
             // The fader is added under the first child so it covers this screen while fading in.
-            Instantiate(prefabSceneSwitchFader, transform.GetChild(0)).GetComponent<TELRIRIX.ProgLink.Common.SceneSwitchFaderCtrl>().StartFadeIn(0.5f, "");
+            Instantiate(prefabSceneSwitchFader, transform.GetChild(0)).GetComponent<SceneSwitchFaderCtrl>().StartFadeIn(0.5f, "");
             ShowEnding();
         }
 
@@ -33,8 +33,7 @@ namespace TELRIRIX.ProgLink.Ending
         private void ShowEnding()
         {
             // The nickname is the second item of the returned tuple.
-            var tuple = SaveDataManager.LoadPlayerName(ConfigManager.PlayerID);
-            string nickName = tuple.Item2;
+            string nickName = SaveDataManager.LoadPlayerName(ConfigManager.PlayerID).Item2;
             // Line breaks and ruby tags are laid out for the message box; changes to the wording
             // may need the breaks moved.
             tmprMessage.Text = nickName + "の\nかつやくによって、\n" +
@@ -51,7 +50,7 @@ namespace TELRIRIX.ProgLink.Ending
         {
             // The stage id is reset before loading the title so no stage stays selected after the
             // ending.
-            Common.StageIdManager.NowStageId = Common.StageIdManager.StageIdEnum.None;
+            StageIdManager.NowStageId = StageIdManager.StageIdEnum.None;
             Instantiate(prefabSceneSwitchFader, transform.GetChild(0)).GetComponent<SceneSwitchFaderCtrl>().StartLoadScene("Title", 0.5f, "");
         }
     }

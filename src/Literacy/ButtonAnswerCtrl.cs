@@ -95,14 +95,14 @@ namespace TELRIRIX.ProgLink.Literacy
         // SetAnswerText
         //
         //------------------------------------------------------------
-        public void SetAnswerText(string testAnswer)
+        public void SetAnswerText(string answerText)
         {
             // Null means this slot has no answer: the button shows a dash, turns gray and stops
             // taking taps.
-            if (testAnswer != null)
+            if (answerText != null)
             {
                 // アンサーに応じる
-                textMeshProRubyAnswer.Text = testAnswer;
+                textMeshProRubyAnswer.Text = answerText;
                 textMeshProUGUIAnswer.color = Color.white;
                 imageButton.color = Color.white;
                 // Needs an AnimatedButton on the same object; without it this throws.

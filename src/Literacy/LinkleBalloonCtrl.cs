@@ -52,7 +52,7 @@ namespace TELRIRIX.ProgLink.Literacy
             buttonPrevPage.interactable = false;
 
             // 次へボタンのアクティブ／非アクティブ設定
-            buttonNextPage.interactable = (_listText.Count == 1) ? false : true;
+            buttonNextPage.interactable = _listText.Count != 1;
 
             // ページ更新
             textMeshProRuby.Text = _listText[currentIndex];

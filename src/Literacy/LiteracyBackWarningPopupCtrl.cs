@@ -113,7 +113,7 @@ namespace TELRIRIX.ProgLink.Literacy
             GameObject parent = GameObject.Find("LiteracyStageUI");
 
             // 画像の親をLiteracyStageUIに変更する
-            m_background.transform.localScale = new Vector3(1, 1, 1);
+            m_background.transform.localScale = Vector3.one;
             m_background.GetComponent<RectTransform>().sizeDelta = parent.GetComponent<RectTransform>().sizeDelta;
             // worldPositionStays false keeps the scale and size set above.
             m_background.transform.SetParent(parent.transform, false);

@@ -996,12 +996,12 @@ namespace TELRIRIX.ProgLink.Literacy
         {
             // This is the default destination. Only the three branches below can switch it to the
             // ending.
-            string stageName = "StageSelect";
+            string sceneName = "StageSelect";
             // All three chapters are read at the Normal level, whatever level is being played now.
             // A chapter cleared only at another level does not count towards the ending.
-            StageIdManager.StageStatusType stageStatus = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_1_4, StageIdManager.StageLevelEnum.Normal);
-            StageIdManager.StageStatusType stageStatus_2 = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_2_4, StageIdManager.StageLevelEnum.Normal);
-            StageIdManager.StageStatusType stageStatus_3 = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_3_4, StageIdManager.StageLevelEnum.Normal);
+            StageIdManager.StageStatusType stageStatus1_4 = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_1_4, StageIdManager.StageLevelEnum.Normal);
+            StageIdManager.StageStatusType stageStatus2_4 = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_2_4, StageIdManager.StageLevelEnum.Normal);
+            StageIdManager.StageStatusType stageStatus3_4 = StageIdManager.GetStageStatus(StageIdManager.StageIdEnum.Stage_3_4, StageIdManager.StageLevelEnum.Normal);
 
             // The chapter being played is judged by IsPass() for this round, not by its stored
             // status. The other two chapters are judged by their stored Cleared status. So the
@@ -1012,28 +1012,28 @@ namespace TELRIRIX.ProgLink.Literacy
                 // The current round's level is not part of this check. Passing chapter 1 at
                 // Addition level still leads to the ending if chapters 2 and 3 are Cleared at
                 // Normal.
-                if (literacyUICtrl.IsPass() && ((stageStatus_2 == StageIdManager.StageStatusType.Cleared 
-                    && stageStatus_3 == StageIdManager.StageStatusType.Cleared))){
-                    stageName = "Ending";
+                if (literacyUICtrl.IsPass() && ((stageStatus2_4 == StageIdManager.StageStatusType.Cleared 
+                    && stageStatus3_4 == StageIdManager.StageStatusType.Cleared))){
+                    sceneName = "Ending";
                 }
             }
             else if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_2_4)
             {
                 // This is the same rule with chapter 2 as the current chapter: chapters 1 and 3
                 // must be Cleared at Normal.
-                if (literacyUICtrl.IsPass() && ((stageStatus == StageIdManager.StageStatusType.Cleared
-                    && stageStatus_3 == StageIdManager.StageStatusType.Cleared))) {
-                    stageName = "Ending";
+                if (literacyUICtrl.IsPass() && ((stageStatus1_4 == StageIdManager.StageStatusType.Cleared
+                    && stageStatus3_4 == StageIdManager.StageStatusType.Cleared))) {
+                    sceneName = "Ending";
                 }
             }
             else if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Stage_3_4)
             {
                 // This is the same rule with chapter 3 as the current chapter: chapters 1 and 2
                 // must be Cleared at Normal.
-                if (literacyUICtrl.IsPass() && (stageStatus == StageIdManager.StageStatusType.Cleared 
-                    && stageStatus_2 == StageIdManager.StageStatusType.Cleared))
+                if (literacyUICtrl.IsPass() && (stageStatus1_4 == StageIdManager.StageStatusType.Cleared 
+                    && stageStatus2_4 == StageIdManager.StageStatusType.Cleared))
                 {
-                    stageName = "Ending";
+                    sceneName = "Ending";
                 }
             }
 
@@ -1050,7 +1050,7 @@ namespace TELRIRIX.ProgLink.Literacy
                 StageIdManager.NowStageId = StageIdManager.StageIdEnum.None;
                 // The name must match a scene in the build settings, either "StageSelect" or
                 // "Ending".
-                UnityEngine.SceneManagement.SceneManager.LoadScene(stageName);
+                SceneManager.LoadScene(sceneName);
             }));
         }
 

@@ -21,7 +21,7 @@ namespace TELRIRIX.ProgLink.Literacy
             // local scale and offset are relative to that child.
             var effect = Instantiate(publicEffect, transform.GetChild(0));
             effect.transform.localScale = Vector3.one * 2;
-            effect.transform.localPosition = Vector3.back * 1;
+            effect.transform.localPosition = Vector3.back;
             // Each attack adds one effect that removes itself after two seconds, so repeated
             // attacks do not pile up objects.
             Destroy(effect, 2f);

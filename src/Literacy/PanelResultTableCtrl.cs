@@ -32,8 +32,8 @@ namespace TELRIRIX.ProgLink.Literacy
             List<QuestionData> listQuestionData = literacyUICtrl.GetQuestion();
             for (int i = 0; i < listQuestionData.Count; i++)
             {
-                var obj = Instantiate(prefabPanelResultCell, transform).GetComponent<PanelResultCellCtrl>();
-                obj.SetJudgement(i, literacyUICtrl.IsRightAnswer(i), listQuestionData[i], panelResultCtrl);
+                var cell = Instantiate(prefabPanelResultCell, transform).GetComponent<PanelResultCellCtrl>();
+                cell.SetJudgement(i, literacyUICtrl.IsRightAnswer(i), listQuestionData[i], panelResultCtrl);
             }
         }
     }

@@ -25,13 +25,13 @@ namespace TELRIRIX.ProgLink.Literacy
         /// <summary>
         /// 結果に応じたスプライト画像を貼ってポップアップ表示
         /// </summary>
-        /// <param name="isCollect"></param>
-        public void ShowCorrectAnswer(bool isCollect)
+        /// <param name="isCorrect"></param>
+        public void ShowCorrectAnswer(bool isCorrect)
         {
             // The image is enabled before swapping the sprite so the popup animation always has
             // something to show.
             GetComponent<Image>().enabled = true;
-            if (isCollect)
+            if (isCorrect)
             {
                 GetComponent<Image>().sprite = spriteOK;
             }

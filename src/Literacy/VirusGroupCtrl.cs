@@ -27,7 +27,7 @@ namespace TELRIRIX.ProgLink.Literacy
         public void Init()
         {
             // Clears previous viruses so reinitialising never stacks a second group.
-            Common.ProgLinkCommon.DestroyChildren(transform.gameObject);
+            Common.ProgLinkCommon.DestroyChildren(gameObject);
             // Addition stages use one boss with 20 HP; other stages use many small viruses and no
             // HP gauge.
             if (Common.StageIdManager.NowStageLevel == Common.StageIdManager.StageLevelEnum.Addition)//足し算面
@@ -55,7 +55,7 @@ namespace TELRIRIX.ProgLink.Literacy
 
                 new Vector3(-d * 2, d * 2, 0f),
                 new Vector3( d * 0, d * 2, 0f),
-                new Vector3( 1, d * 2, 0f),
+                new Vector3( d * 2, d * 2, 0f),
 
                 new Vector3(-d * 2, -d * 2, 0f),
                 new Vector3(d * 0, -d * 2, 0f),
@@ -100,18 +100,18 @@ namespace TELRIRIX.ProgLink.Literacy
                 foreach (Transform child in transform)
                     if (child.GetComponent<Common.NewVirusCtrl>() != null) viruses.Add(child);
                 var target = viruses[Random.Range(0, viruses.Count)];
-                var obj1 = Instantiate(prefabEffect01, transform);
+                var smoke = Instantiate(prefabEffect01, transform);
                 var pos = target.position;
                 // The effect is placed two units in front of the group on z so it renders over the
                 // viruses.
                 pos.z = transform.position.z - 2f;
-                obj1.transform.position = pos;
-                obj1.transform.localScale = Vector3.one;
+                smoke.transform.position = pos;
+                smoke.transform.localScale = Vector3.one;
                 StartCoroutine(Coroutine(1.0f, () =>
                 {
                     GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip);
-                    var obj2 = Instantiate(prefabEffect02, pos, Quaternion.identity, transform);
-                    obj2.transform.localScale = Vector3.one * 0.4f;
+                    var hitEffect = Instantiate(prefabEffect02, pos, Quaternion.identity, transform);
+                    hitEffect.transform.localScale = Vector3.one * 0.4f;
                     // On addition stages the boss stays and loses one HP per hit; elsewhere the
                     // chosen child is destroyed.
                     if (Common.StageIdManager.NowStageLevel == Common.StageIdManager.StageLevelEnum.Addition)

@@ -45,9 +45,9 @@ namespace TELRIRIX.ProgLink.StageSelect
             GetComponent<Button>().interactable = !isLock;
             imageLock.enabled = isLock;
         }
-        public void Crear(bool isCrear)
+        public void Crear(bool isCleared)
         {
-            imageCrear.enabled = isCrear;
+            imageCrear.enabled = isCleared;
         }
         public void SetActive(bool isActive)
         {

@@ -41,20 +41,20 @@ namespace TELRIRIX.ProgLink.StageSelect
 
       for(int i = 0; i < numLineActive; i ++) {
         // パネルの位置を線の配置位置に設定
-        Vector3 rot = listStagePanel[i].transform.position;
+        Vector3 pos = listStagePanel[i].transform.position;
         Vector2 start = ((RectTransform)listStagePanel[i].transform).offsetMax;
         Vector2 end = ((RectTransform)listStagePanel[i + 1].transform).offsetMax;
 
         // ３、７、１１の時はパネルのないところに線をつなげるために特別処理
         if(i == 3 || i == 7 || i == 11) {
-          rot = listStagePanel[i - 1].transform.position;
+          pos = listStagePanel[i - 1].transform.position;
           start = ((RectTransform)listStagePanel[i - 1].transform).offsetMax;
         }
 
         // 2点の座標から角度を算出
         Quaternion rotation = Quaternion.Euler(0, 0, Mathf.Atan2(end.y - start.y, end.x - start.x) * Mathf.Rad2Deg);
         // prefabから線を作る
-        GameObject obj = Instantiate(objLine, rot, rotation, transformLines);
+        GameObject obj = Instantiate(objLine, pos, rotation, transformLines);
         // 名前を変更
         obj.name = "Line_" + i.ToString();
         // 横幅を調節
