@@ -259,7 +259,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
                             {
                                 //条件フレーム内に配置するコトノハをとってくる
                                 List<StepData> conditionsBlockStepDataList = stepDataList.GetRange(i + 1, stepData.blockSize - 1);
-                                SetKotonohaBlock(conditionsBlockStepDataList, conditionsFrameTF.transform, stepData.blockSize - 1);
+                                SetKotonohaBlock(conditionsBlockStepDataList, conditionsFrameTF, stepData.blockSize - 1);
 
                                 //ステップを開始したブロック数戻す(条件ブロックの中にあるコトノハはすでに埋めたから、外枠のコトノハの配置先を探す必要が無い。)
                                 i += (stepData.blockSize - 1);
@@ -273,7 +273,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
                             {
                                 //条件フレーム内に配置するコトノハをとってくる
                                 List<StepData> conditionsBlockStepDataList = stepDataList.GetRange(i + 1, stepData.blockSize - 1);
-                                SetKotonohaBlock(conditionsBlockStepDataList, conditionsFrameTF.transform, stepData.blockSize - 1);
+                                SetKotonohaBlock(conditionsBlockStepDataList, conditionsFrameTF, stepData.blockSize - 1);
 
                                 //ステップを開始したブロック数戻す(条件ブロックの中にあるコトノハはすでに埋めたから、外枠のコトノハの配置先を探す必要が無い。)
                                 i += (stepData.blockSize - 1);
@@ -290,7 +290,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
                         {
                             //条件フレーム内に配置するコトノハをとってくる
                             List<StepData> conditionsBlockStepDataList = stepDataList.GetRange(i + 1, stepData.blockSize - 1);
-                            SetKotonohaBlock(conditionsBlockStepDataList, functionFrameTF.transform, stepData.blockSize - 1);
+                            SetKotonohaBlock(conditionsBlockStepDataList, functionFrameTF, stepData.blockSize - 1);
 
                             //ステップを開始したブロック数戻す(条件ブロックの中にあるコトノハはすでに埋めたから、外枠のコトノハの配置先を探す必要が無い。)
                             i += (stepData.blockSize - 1);
@@ -420,12 +420,12 @@ namespace TELRIRIX.ProgLink.ProgramForm
             get { return KotonohaIdManager.GetRubyName(kotonohaId); }
         }
 
-        public StepData(KotonohaType kotonohaType, KotonohaId kotonohaId,int blockStepLength,int hashCode,
+        public StepData(KotonohaType kotonohaType, KotonohaId kotonohaId,int blockSize,int hashCode,
             List<ConditionsInfo> conditionsInfoList = null,bool isFunctionCall = false,bool isEndBlock = false)
         {
             this.kotonohaType = kotonohaType;
             this.kotonohaId = kotonohaId;
-            blockSize = blockStepLength;
+            this.blockSize = blockSize;
             this.hashCode = hashCode;
             this.conditionsInfoList = conditionsInfoList;
             this.isFunctionCall = isFunctionCall;

@@ -312,7 +312,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
             objHover.GetComponent<ConditionsFrameCtrl>().objBase = gameObject;
             objHover.GetComponent<ConditionsFrameCtrl>().enabled = false;
             //! 半透明に
-            SetAlphaFamiry(0.2f);
+            SetAlphaFamily(0.2f);
 
             dragBeginParent = transform.parent;
             // Keeps the pointer's offset from the pivot, so the frame does not jump to put its
@@ -418,7 +418,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
             }
 
             isDragging = false;
-            SetAlphaFamiry(1f);
+            SetAlphaFamily(1f);
 
             //! もとあったところに表示するオブジェクトを消す
             Destroy(objHover);
@@ -461,10 +461,10 @@ namespace TELRIRIX.ProgLink.ProgramForm
         {
             Canvas.ForceUpdateCanvases();
             float p_offsetMax_y = -(parentFrame as RectTransform).offsetMax.y; //! 親
-            float chid_offsetMax_y = -(transform.parent as RectTransform).offsetMax.y; //! 一層目の移動指定
+            float child_offsetMax_y = -(transform.parent as RectTransform).offsetMax.y; //! 一層目の移動指定
             float localPosition_y = -transform.localPosition.y; //! 自分のBottom
             float sizeDelta_y = (transform as RectTransform).sizeDelta.y; //! 自分の高さ
-            return p_offsetMax_y + chid_offsetMax_y + localPosition_y + sizeDelta_y;
+            return p_offsetMax_y + child_offsetMax_y + localPosition_y + sizeDelta_y;
         }
 
         /**
@@ -489,7 +489,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
         /// <summary>
         /// Applies alpha to this frame and recursively to every command and nested frame inside it.
         /// </summary>
-        public void SetAlphaFamiry(float alpha)
+        public void SetAlphaFamily(float alpha)
         {
             SetAlpha(alpha);
 
@@ -504,7 +504,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
 
                 if (frame != null)
                 {
-                    frame.SetAlphaFamiry(alpha);
+                    frame.SetAlphaFamily(alpha);
                 }
             }
         }
@@ -519,9 +519,9 @@ namespace TELRIRIX.ProgLink.ProgramForm
             titleAlpha.a = alpha;
             tmpTitle.color = titleAlpha;
             
-            var explainText = tmpExplain.color;
-            explainText.a = alpha;
-            tmpExplain.color = explainText;
+            var explainAlpha = tmpExplain.color;
+            explainAlpha.a = alpha;
+            tmpExplain.color = explainAlpha;
         }
 
 
@@ -601,13 +601,13 @@ namespace TELRIRIX.ProgLink.ProgramForm
             int frameLayerNo = -1;
             // Expects parent to be a stepItemRoom whose own parent is the owning frame; a null
             // parent would throw here.
-            var parentFunctionCall = transform.parent.parent.GetComponent<FunctionFrameCtrl>();
+            var parentFunctionFrame = transform.parent.parent.GetComponent<FunctionFrameCtrl>();
             var parentIfFrame = transform.parent.parent.GetComponent<ConditionsFrameCtrl>();
 
             //! 親が<c>FunctionFrame</c>または<c>IfFrame</c>の場合はその階層数、どちらでもなければ<c>-1</c>
-            if (parentFunctionCall != null)
+            if (parentFunctionFrame != null)
             {
-                frameLayerNo = parentFunctionCall.frameLayerNo;
+                frameLayerNo = parentFunctionFrame.frameLayerNo;
             }
             else if (parentIfFrame != null)
             {

@@ -53,7 +53,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
 
             dragBeginParent = transform.parent;
             //! 半透明に
-            SetAlphaFamiry(0.2f);
+            SetAlphaFamily(0.2f);
 
             gripOffset = eventData.position - new Vector2(transform.position.x, transform.position.y);
         }
@@ -104,7 +104,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
             }
 
             isDragging = false;
-            SetAlphaFamiry(1f);
+            SetAlphaFamily(1f);
 
             //! もとあったところに表示するオブジェクトを消す
             Destroy(objHover);
@@ -124,7 +124,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
          * <summary>関数の全区画の透明度をいっぺんに決める</summary>
          * <param name="alpha">透明度（0.2とか）</param>
          */
-        private void SetAlphaFamiry(float alpha)
+        private void SetAlphaFamily(float alpha)
         {
             SetAlpha(alpha);
 
@@ -139,7 +139,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
 
                 if (conditionsFrameCtrl != null)
                 {
-                    conditionsFrameCtrl.SetAlphaFamiry(alpha);
+                    conditionsFrameCtrl.SetAlphaFamily(alpha);
                 }
             }
         }

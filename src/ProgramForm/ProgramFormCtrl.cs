@@ -452,8 +452,7 @@ namespace TELRIRIX.ProgLink.ProgramForm
 
         public int GetMainFunctionChildCount()
         {
-            int count = assembleRootCtrl.GetMainFunctionChildCount();
-            return count;
+            return assembleRootCtrl.GetMainFunctionChildCount();
         }
 
         public void ShowMoviePanel()

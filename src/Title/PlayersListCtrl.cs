@@ -135,7 +135,7 @@ namespace TELRIRIX.ProgLink.Title
     public void SetInteractive(int id, bool isInteractive)
     {
       // Ids outside 0 to 63 are ignored rather than throwing.
-      if(id < 0 || 8 * MaxPageSize -1 < id) return;
+      if(id < 0 || MaxPageSize * MaxButtonSize - 1 < id) return;
 
       arrayTogglePlayerCtrl[id].IsInteractive = isInteractive;
     }

@@ -23,14 +23,14 @@ namespace TELRIRIX.ProgLink.Title
     void Start()
     {
       // 画面を開いた時に一回だけ「だんだん明るくなる」処理
-      GameObject objd= Instantiate(prefabSceneSwitchFader, transform);
+      GameObject obj= Instantiate(prefabSceneSwitchFader, transform);
       // The fade-in is created once when the screen opens.
-      objd.GetComponent<SceneSwitchFaderCtrl>().StartFadeIn(0.5f, "");
+      obj.GetComponent<SceneSwitchFaderCtrl>().StartFadeIn(0.5f, "");
 
-      // The trial list reopens only when NowPreviouStatus is Title. IsTitleReset runs after this
+      // The trial list reopens only when NowPreviouStatus is Title. ResetTitleState runs after this
       // check because it clears that status.
       ShowTrialList();
-      IsTitleReset();
+      ResetTitleState();
       // The terms screen is shown at start until the flag for ConfigManager.DateTOS has been
       // saved.
       if(!SaveDataManager.GetTOSFlag(ConfigManager.DateTOS)) {
@@ -76,7 +76,7 @@ namespace TELRIRIX.ProgLink.Title
     /*=====================ボタン用メソッド群ここまで=====================*/
 
 
-    public void IsTitleReset()
+    public void ResetTitleState()
     {
       // 最後に遊んでいた場所を初期化
       StageIdManager.NowPreviouStatus = StageIdManager.previouStatusEnum.None;

@@ -164,15 +164,15 @@ namespace TELRIRIX.ProgLink.Title
                     obj.name = "OverwriteWarning";
 
                     // 警告オブジェクトを初期化
-                    AlertCanvasCtrl con = obj.GetComponent<AlertCanvasCtrl>();
+                    AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
                     // SelfMade with visible buttons lets the player choose Yes or No. Only Yes has
                     // a handler.
-                    con.PopupMode = AlertCanvasCtrl.PopupModeType.SelfMade;
-                    con.SetInfoText("<r=おな>同</r>じ<r=なまえ>名前</r>のデータがあります。\n<r=うわが>上書</r>きしますか？");
-                    con.ShowButton(true);
+                    alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.SelfMade;
+                    alertCanvasCtrl.SetInfoText("<r=おな>同</r>じ<r=なまえ>名前</r>のデータがあります。\n<r=うわが>上書</r>きしますか？");
+                    alertCanvasCtrl.ShowButton(true);
                     // Pressing Yes runs CallImportFunction while overridePlayerId still holds the
                     // matched index, so the existing player with the same name is overwritten.
-                    con.SetYesButtonEventHundler(CallImportFunction);
+                    alertCanvasCtrl.SetYesButtonEventHundler(CallImportFunction);
 
                     // そこからYESならインポートして実行する
                 }
@@ -198,11 +198,11 @@ namespace TELRIRIX.ProgLink.Title
                         obj.name = "DataFullWarning";
 
                         // 警告オブジェクトを初期化
-                        AlertCanvasCtrl con = obj.GetComponent<AlertCanvasCtrl>();
-                        con.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
-                        con.SetInfoText("データがいっぱいです\n<r=ふよう>不要</r>なデータを\n<r=さくじょ>削除</r>してください");
+                        AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
+                        alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
+                        alertCanvasCtrl.SetInfoText("データがいっぱいです\n<r=ふよう>不要</r>なデータを\n<r=さくじょ>削除</r>してください");
                         // ShowButton(false) shows the message only, and nothing is imported.
-                        con.ShowButton(false);
+                        alertCanvasCtrl.ShowButton(false);
 
                         // あとは何もしない
                     }
@@ -274,24 +274,24 @@ namespace TELRIRIX.ProgLink.Title
             // 文字チェック
             {
                 // ＜使用可能文字＞
-                string str = "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもやゆよらりるれろわゐゑをんアイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヰヱヲン０１２３４５６７８９ぁぃぅぇぉゕゖゃゅょゎっァィゥェォヵヶャュョヮッゔがぎぐげござじずぜぞだぢづでどばびぶべぼヴガギグゲゴザジズゼゾダヂヅデドバビブベボぱぴぷぺぽーパピプペポー";
+                string allowedChars = "あいうえおかきくけこさしすせそたちつてとなにぬねのはひふへほまみむめもやゆよらりるれろわゐゑをんアイウエオカキクケコサシスセソタチツテトナニヌネノハヒフヘホマミムメモヤユヨラリルレロワヰヱヲン０１２３４５６７８９ぁぃぅぇぉゕゖゃゅょゎっァィゥェォヵヶャュョヮッゔがぎぐげござじずぜぞだぢづでどばびぶべぼヴガギグゲゴザジズゼゾダヂヅデドバビブベボぱぴぷぺぽーパピプペポー";
 
                 // ＜文字ごとに判定＞
                 foreach (var c in inputFieldName.text) {
                     // 入力文字が使用可能かフラグ化
-                    bool flag = false;
+                    bool isAllowed = false;
                     // This is a linear scan of the allowed list for each input character. For
                     // example, a 5-letter name against a list of about 170 characters makes at
                     // most about 850 comparisons.
-                    foreach (var s in str) {
-                        if (c == s) {
-                            flag = true;
+                    foreach (var allowedChar in allowedChars) {
+                        if (c == allowedChar) {
+                            isAllowed = true;
                             break;
                         }
                     }
 
                     // 使用可能でなかった場合
-                    if (flag == false) {
+                    if (isAllowed == false) {
                         // Checking stops at the first disallowed character, so the length and
                         // duplicate checks are skipped.
                         tmprMessage.Text = "<r=しよう>使用</r>できない<r=もじ>文字</r>が ふくまれています";
@@ -601,11 +601,11 @@ namespace TELRIRIX.ProgLink.Title
                         obj.name = "DataFullWarning";
 
                         // 警告オブジェクトを初期化
-                        AlertCanvasCtrl con = obj.GetComponent<AlertCanvasCtrl>();
+                        AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
                         // This is the same storage full popup that NameEntryCanvasCtrl shows.
-                        con.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
-                        con.SetInfoText("データがいっぱいです\n<r=ふよう>不要</r>なデータを\n<r=さくじょ>削除</r>してください");
-                        con.ShowButton(false);
+                        alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
+                        alertCanvasCtrl.SetInfoText("データがいっぱいです\n<r=ふよう>不要</r>なデータを\n<r=さくじょ>削除</r>してください");
+                        alertCanvasCtrl.ShowButton(false);
                     }
                     // ＜空きがあれば読み込む＞
                     else {
@@ -625,13 +625,13 @@ namespace TELRIRIX.ProgLink.Title
                             obj.name = "FileLoadError";
 
                             // 警告オブジェクトを初期化
-                            AlertCanvasCtrl con = obj.GetComponent<AlertCanvasCtrl>();
+                            AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
                             // The load error reuses the DataFullWarning popup mode and changes
                             // only the header and body text.
-                            con.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
-                            con.SetHeaderText("\nエラー");
-                            con.SetInfoText("ファイルを<r=ただ>正</r>しく\n<r=よ>読</r>み<r=こ>込</r>めませんでした");
-                            con.ShowButton(false);
+                            alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.DataFullWarning;
+                            alertCanvasCtrl.SetHeaderText("\nエラー");
+                            alertCanvasCtrl.SetInfoText("ファイルを<r=ただ>正</r>しく\n<r=よ>読</r>み<r=こ>込</r>めませんでした");
+                            alertCanvasCtrl.ShowButton(false);
 
 		                    // 詳細
 		                    Debug.LogWarning(ex.Message);
