@@ -170,7 +170,7 @@ namespace ProgLink.Tests
             NowStageId = StageIdEnum.Stage_2_1;
             NowStageLevel = StageLevelEnum.Normal;
             SetMissionSucceeded();
-            NowPreviouStatus = previouStatusEnum.StageSelect;
+            NowPreviousStatus = PreviousStatusEnum.StageSelect;
             Start("Collect");
             Do("click AdditionStageButton", "wait 1.5");
             Assert.Equal(("Collect", StageLevelEnum.Addition), (EngineLoop.SceneName, NowStageLevel));

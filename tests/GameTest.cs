@@ -65,7 +65,7 @@ namespace ProgLink.Tests
         {
             ConfigManager.PlayerID = 0;
             Init();
-            NowPreviouStatus = previouStatusEnum.StageSelect;
+            NowPreviousStatus = PreviousStatusEnum.StageSelect;
             NowStageId = id;
             NowStageLevel = StageLevelEnum.Normal;
             Start(scene);

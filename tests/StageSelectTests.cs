@@ -87,7 +87,7 @@ namespace ProgLink.Tests
             Do("click LinkleBalloonCloseButton", "click TutorialButton", "wait 1");
             Assert.Equal("Collect", EngineLoop.SceneName);
             Assert.Equal(StageIdEnum.Tutorial_1, NowStageId);
-            Assert.Equal(previouStatusEnum.StageSelect, NowPreviouStatus);
+            Assert.Equal(PreviousStatusEnum.StageSelect, NowPreviousStatus);
 
             Start("StageSelect");
             Do("click BackButton", "wait 1.5");

@@ -215,7 +215,7 @@ namespace ProgLink.Tests
 
             Start("Title");
             Assert.True(Active("CanvasTrialList"));
-            Assert.Equal(previouStatusEnum.None, NowPreviouStatus);
+            Assert.Equal(PreviousStatusEnum.None, NowPreviousStatus);
         }
 
         [Fact]

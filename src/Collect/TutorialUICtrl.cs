@@ -128,7 +128,7 @@ namespace TELRIRIX.ProgLink.Collect
         void LoadStageSelectScene()
         {
             // Return to the screen the player came from.
-            if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
+            if (StageIdManager.NowPreviousStatus == StageIdManager.PreviousStatusEnum.Title)
             {
                 SceneManager.LoadScene("Title");
             }

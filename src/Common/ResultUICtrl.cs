@@ -41,7 +41,7 @@ namespace TELRIRIX.ProgLink.Common
                 // of returning to the stage, so the panel is left locked.
                 if (StageIdManager.NowStageId == StageIdManager.StageIdEnum.Tutorial_1)
                 {
-                    if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
+                    if (StageIdManager.NowPreviousStatus == StageIdManager.PreviousStatusEnum.Title)
                     {
                         SceneManager.LoadScene("Title");
                     }

@@ -139,7 +139,7 @@ namespace TELRIRIX.ProgLink.Common
         public void BackStageSelect()
         {
             StageIdManager.NowStageId = StageIdManager.StageIdEnum.None;
-            if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
+            if (StageIdManager.NowPreviousStatus == StageIdManager.PreviousStatusEnum.Title)
             {
                 SceneManager.LoadScene("Title");
             }

@@ -60,7 +60,7 @@ namespace TELRIRIX.ProgLink.Common
             Special = 3,//ミッション
         }
 
-        public enum previouStatusEnum
+        public enum PreviousStatusEnum
         {
             None = 0,
             Title = 1,
@@ -119,7 +119,7 @@ namespace TELRIRIX.ProgLink.Common
         /// </summary>
         private static List<StageStatus> listStageStatus = new List<StageStatus>();
 
-        public static previouStatusEnum NowPreviouStatus = previouStatusEnum.None;
+        public static PreviousStatusEnum NowPreviousStatus = PreviousStatusEnum.None;
 
         //現在触ることができる最後のステージを返す
         public static StageIdEnum LastUnlockStageId

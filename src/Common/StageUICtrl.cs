@@ -539,7 +539,7 @@ namespace TELRIRIX.ProgLink.Common
 			AlertCanvasCtrl alertCanvasCtrl = obj.GetComponent<AlertCanvasCtrl>();
 			alertCanvasCtrl.PopupMode = AlertCanvasCtrl.PopupModeType.BackStageSelect;
 			// The confirm text depends on the previous screen: the title or stage select.
-			if (StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title)
+			if (StageIdManager.NowPreviousStatus == StageIdManager.PreviousStatusEnum.Title)
 			{
 				alertCanvasCtrl.SetInfoText("タイトルへもどります。\nよろしいですか？");
 			}

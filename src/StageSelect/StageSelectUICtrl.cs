@@ -248,7 +248,7 @@ namespace TELRIRIX.ProgLink.StageSelect
         {
             // Static state is read after the scene switch, so it is set before the fader starts
             // loading Collect.
-            StageIdManager.NowPreviouStatus = StageIdManager.previouStatusEnum.StageSelect;
+            StageIdManager.NowPreviousStatus = StageIdManager.PreviousStatusEnum.StageSelect;
             StageIdManager.NowStageId = StageIdManager.StageIdEnum.Tutorial_1;
             StageIdManager.NowStageLevel = StageIdManager.StageLevelEnum.Normal;
 

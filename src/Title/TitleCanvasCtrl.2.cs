@@ -27,7 +27,7 @@ namespace TELRIRIX.ProgLink.Title
       // The fade-in is created once when the screen opens.
       obj.GetComponent<SceneSwitchFaderCtrl>().StartFadeIn(0.5f, "");
 
-      // The trial list reopens only when NowPreviouStatus is Title. ResetTitleState runs after this
+      // The trial list reopens only when NowPreviousStatus is Title. ResetTitleState runs after this
       // check because it clears that status.
       ShowTrialList();
       ResetTitleState();
@@ -79,14 +79,14 @@ namespace TELRIRIX.ProgLink.Title
     public void ResetTitleState()
     {
       // 最後に遊んでいた場所を初期化
-      StageIdManager.NowPreviouStatus = StageIdManager.previouStatusEnum.None;
+      StageIdManager.NowPreviousStatus = StageIdManager.PreviousStatusEnum.None;
 
       // プレイヤーIDを初期化する
       ConfigManager.PlayerID = -1;
     }
 
     public void ShowTrialList() {
-      if(StageIdManager.NowPreviouStatus == StageIdManager.previouStatusEnum.Title) {
+      if(StageIdManager.NowPreviousStatus == StageIdManager.PreviousStatusEnum.Title) {
         trialListCanvasCtrl.Show();
       }
     }

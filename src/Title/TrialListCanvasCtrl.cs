@@ -41,7 +41,7 @@ namespace TELRIRIX.ProgLink.Title
         public void OnTutorialButton()
         {
             //以前の画面を記憶させる　Title
-            StageIdManager.NowPreviouStatus = StageIdManager.previouStatusEnum.Title;
+            StageIdManager.NowPreviousStatus = StageIdManager.PreviousStatusEnum.Title;
             //Tutorialの設定
             StageIdManager.NowStageId = StageIdManager.StageIdEnum.Tutorial_1;
             // All three StageIdManager values are set before the fader starts loading "Collect".
@@ -54,7 +54,7 @@ namespace TELRIRIX.ProgLink.Title
         //Stage1の設定
         public void OnStageButton_1()
         {
-            StageIdManager.NowPreviouStatus = StageIdManager.previouStatusEnum.Title;
+            StageIdManager.NowPreviousStatus = StageIdManager.PreviousStatusEnum.Title;
             StageIdManager.NowStageId = StageIdManager.StageIdEnum.Stage_Demo_1;
             StageIdManager.NowStageLevel = StageIdManager.StageLevelEnum.Normal;
             //Fader起動
