@@ -15,7 +15,7 @@ namespace TELRIRIX.ProgLink.Common
     {
         public enum PopupModeType
         {
-            SelfMade,                       // SetYesButtonEventHundler で渡された処理
+            SelfMade,                       // SetYesButtonEventHandler で渡された処理
             DataFullWarning,                // メッセージのみ
             PlayerDeleteConfirmation,       // プレイヤー削除
             BackStageSelect,                // ステージからもどる
@@ -47,7 +47,7 @@ namespace TELRIRIX.ProgLink.Common
         private GameObject objCloseButton;
 
         /// <summary>SelfMade で Yes を押した時の処理</summary>
-        private Action yesButtonEventHundler;
+        private Action yesButtonEventHandler;
 
         public void SetInfoText(string text)
         {
@@ -68,9 +68,9 @@ namespace TELRIRIX.ProgLink.Common
             objCloseButton.SetActive(!isShow);
         }
 
-        public void SetYesButtonEventHundler(Action handler)
+        public void SetYesButtonEventHandler(Action handler)
         {
-            yesButtonEventHundler = handler;
+            yesButtonEventHandler = handler;
         }
 
         public void OnYesButton()
@@ -78,7 +78,7 @@ namespace TELRIRIX.ProgLink.Common
             switch (PopupMode)
             {
                 case PopupModeType.SelfMade:
-                    yesButtonEventHundler?.Invoke();
+                    yesButtonEventHandler?.Invoke();
                     break;
                 case PopupModeType.PlayerDeleteConfirmation:
                     FindObjectsOfType<PlayersListCanvasCtrl>()[0].DeletePlayer();

@@ -172,7 +172,7 @@ namespace TELRIRIX.ProgLink.Title
                     alertCanvasCtrl.ShowButton(true);
                     // Pressing Yes runs CallImportFunction while overridePlayerId still holds the
                     // matched index, so the existing player with the same name is overwritten.
-                    alertCanvasCtrl.SetYesButtonEventHundler(CallImportFunction);
+                    alertCanvasCtrl.SetYesButtonEventHandler(CallImportFunction);
 
                     // そこからYESならインポートして実行する
                 }
