@@ -8,7 +8,7 @@ using static TELRIRIX.ProgLink.Common.StageIdManager;
 
 namespace ProgLink.Tests
 {
-    /// <summary>The stage runner (R1-R3) on the Collect scene (C1-C3) and the result popup's test screen (X2).</summary>
+    /// <summary>The stage runner on the Collect scene and the result popup's test screen.</summary>
     public class CollectTests : GameTest
     {
         // 1_1: fight the bacteria, pick its fruit, then jump the two pits to the goal.
@@ -28,7 +28,7 @@ namespace ProgLink.Tests
         private static string[] Orders() => Host.ActiveObjects().Where(g => g.name == "OrderText").Select(g => TMProRubyUtil.GetExpandText(g.GetComponent<TextMeshProRuby>().Text)).ToArray();
 
         [Fact]
-        public void C1_Stage1_1FromTheTitleIsSolvedByAProgramBuiltInTheForm()
+        public void Stage1_1FromTheTitleIsSolvedByAProgramBuiltInTheForm()
         {
             NewPlayer("たろう");
             ContinueToStageSelect();
@@ -52,7 +52,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void R1_PausePlayFastAndStop()
+        public void PausePlayFastAndStop()
         {
             Stage("Collect", StageIdEnum.Stage_1_1);
             Program("100MoveForward", "100MoveForward");
@@ -84,7 +84,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void R2_AGoalWithoutTheFruitFailsAndStopAndPlayRunsItAgain()
+        public void AGoalWithoutTheFruitFailsAndStopAndPlayRunsItAgain()
         {
             Stage("Collect", StageIdEnum.Stage_1_1);
             Program(GoalWithoutFruit);
@@ -110,7 +110,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void C1_Stage2_1PoisonPickedUpLosesAtOnce()
+        public void Stage2_1PoisonPickedUpLosesAtOnce()
         {
             Stage("Collect", StageIdEnum.Stage_2_1);
             Program("100MoveForward", "111Fight", "100MoveForward", "103Squat", "104Grab", "105StandUp", "101TurnRight",
@@ -123,7 +123,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void C2_TutorialFromTheTrialListIsWonWithThreeSteps()
+        public void TutorialFromTheTrialListIsWonWithThreeSteps()
         {
             Start("Title");
             Do("click AgreeButton", "wait 1", "click SettingButton", "wait 1", "click TrialButton", "wait 1", "click TutorialButton", "wait 1");
@@ -147,7 +147,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void C3_DemoFromTheTrialListWalksTheMazeAndSavesNoStatus()
+        public void DemoFromTheTrialListWalksTheMazeAndSavesNoStatus()
         {
             Start("Title");
             Do("click AgreeButton", "wait 1", "click SettingButton", "wait 1", "click TrialButton", "wait 1", "click DemoButton", "wait 1");
@@ -163,7 +163,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void R3_AdditionReloadAfterANormalClearAndBackToStageSelect()
+        public void AdditionReloadAfterANormalClearAndBackToStageSelect()
         {
             ConfigManager.PlayerID = 0;
             Init();
@@ -182,7 +182,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void X2_ResultTestScreenShowsEachPopupAndItClosesItself()
+        public void ResultTestScreenShowsEachPopupAndItClosesItself()
         {
             Start("ResultUITest");
             Do("click PopSuccessButton");

@@ -8,7 +8,7 @@ using static TELRIRIX.ProgLink.Common.StageIdManager;
 
 namespace ProgLink.Tests
 {
-    /// <summary>The Combine scene (M1): stages 1_2 (colours), 2_2 (numbers after splitting) and 3_2 (polishing), the blast and the table left empty.</summary>
+    /// <summary>The Combine scene: stages 1_2 (colours), 2_2 (numbers after splitting) and 3_2 (polishing), the blast and the table left empty.</summary>
     public class CombineTests : GameTest
     {
         private const string If = "Kotonoha_000None#1", Loop = "Kotonoha_000None#2";
@@ -32,7 +32,7 @@ namespace ProgLink.Tests
             Do("click " + Items("InputItems").First(f => Label(f) == fruit).name);
 
         [Fact]
-        public void M1_Stage1_2FromTheStageSelectIsSolvedByColourAfterSplittingTheFruit()
+        public void Stage1_2FromTheStageSelectIsSolvedByColourAfterSplittingTheFruit()
         {
             NewPlayer("たろう");
             NowStageId = StageIdEnum.Stage_1_1;

@@ -50,7 +50,7 @@ namespace ProgLink.Tests
         private static int BestScore(StageIdEnum stage) => PlayerPrefs.GetInt($"ID{ConfigManager.PlayerID}_{stage}Normal_LiteracyScore", -1);
 
         [Fact]
-        public void L1_AllRightOn1_4_PassesClearsTheStageSavesTheScoreAndKillsOneVirusPerAnswer()
+        public void AllRightOn1_4_PassesClearsTheStageSavesTheScoreAndKillsOneVirusPerAnswer()
         {
             StartStage(StageIdEnum.Stage_1_4);
             Assert.Contains("7 問(もん)以上(いじょう)", TMProRubyUtil.GetExpandText(Text("StartText")));
@@ -66,7 +66,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void L2_ResultTableShowsExactlyTheWrongAnswersAndTheDetailPanelTheQuestion()
+        public void ResultTableShowsExactlyTheWrongAnswersAndTheDetailPanelTheQuestion()
         {
             StartStage(StageIdEnum.Stage_2_4);
             Play(2, 5, 9);
@@ -89,7 +89,7 @@ namespace ProgLink.Tests
         private static string Text(GameObject cell, string child) => cell.transform.Find(child).GetComponent<TextMeshProRuby>().Text;
 
         [Fact]
-        public void L3_RetryAfterAFailThenFinishAfterTheLastX_4GoesToEnding()
+        public void RetryAfterAFailThenFinishAfterTheLastX_4GoesToEnding()
         {
             StartStage(StageIdEnum.Stage_3_4, StageIdEnum.Stage_1_4, StageIdEnum.Stage_2_4);
             Play(1, 2, 3, 4);

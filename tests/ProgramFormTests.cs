@@ -44,7 +44,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void P1_OpeningTheFormFillsTheBagWithTheSampleBlocksAndAMainFrame()
+        public void OpeningTheFormFillsTheBagWithTheSampleBlocksAndAMainFrame()
         {
             Open();
             List<KotonohaInfo> bag = PFCommon.BagCtrl.transform.Cast<Transform>().Select(t => t.GetComponent<KotonohaCtrl>().KotonohaInfo).ToList();
@@ -66,7 +66,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void P2_DraggingBlocksBuildsOrdersFramesAndAFunctionCall()
+        public void DraggingBlocksBuildsOrdersFramesAndAFunctionCall()
         {
             Open();
             Do($"drag Kotonoha_100MoveForward {Main}", $"drag Kotonoha_101TurnRight {Main}", $"drag {If} {Append}");
@@ -90,7 +90,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void P3_ShowProgramPrintsOneStepDataLinePerStep()
+        public void ShowProgramPrintsOneStepDataLinePerStep()
         {
             Start("DummyParent");
             Assert.Equal("プログラムが作成されていません。", Shown());   // no form opened yet
@@ -105,7 +105,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void P4_SavedProgramIsKeptAndReloadsAfterANewSceneLoad()
+        public void SavedProgramIsKeptAndReloadsAfterANewSceneLoad()
         {
             Open();
             Do("click CloseButton", "wait 1");
@@ -132,7 +132,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void P5_BigAndSmallButtonsScaleTheBagAndSetItsColumns()
+        public void BigAndSmallButtonsScaleTheBagAndSetItsColumns()
         {
             Open();
             Transform bag = PFCommon.BagCtrl.transform;

@@ -28,7 +28,7 @@ namespace ProgLink.Tests
         private static string Entry(StageIdEnum id, StageLevelEnum level, StageStatusType status) => $"{{\"id\":{(int)id},\"level\":{(int)level},\"status\":{(int)status}}}";
 
         [Fact]
-        public void S1_MapUnlocksAndCrownsFollowTheSavedStatus()
+        public void MapUnlocksAndCrownsFollowTheSavedStatus()
         {
             NewPlayer("たろう");
             Clear(StageIdEnum.Stage_1_1);
@@ -51,7 +51,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void S2_TappingAPanelOffersItsLevelsAndLoadsTheStageScene()
+        public void TappingAPanelOffersItsLevelsAndLoadsTheStageScene()
         {
             NewPlayer("はなこ");
             ContinueToStageSelect();
@@ -72,7 +72,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void S3_GuideTutorialAndBack()
+        public void GuideTutorialAndBack()
         {
             NewPlayer("じろう");
             ContinueToStageSelect();
@@ -95,7 +95,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void S4_StartStageSettingSavesTheChosenPoint()
+        public void StartStageSettingSavesTheChosenPoint()
         {
             NewPlayer("さぶろう");
             ContinueToStageSelect();

@@ -16,7 +16,7 @@ namespace ProgLink.Tests
     public class TitleTests : GameTest
     {
         [Fact]
-        public void T1_TermsShowOnFirstStartAndAgreeingStoresTheirDate()
+        public void TermsShowOnFirstStartAndAgreeingStoresTheirDate()
         {
             Start("Title");
             Assert.Contains("プログリンク利用規約", Find("TextTOS").GetComponent<UnityEngine.UI.Text>().text);
@@ -32,7 +32,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T2_NewPlayerTakesTheFirstFreeSlotAndStartsTheOpening()
+        public void NewPlayerTakesTheFirstFreeSlotAndStartsTheOpening()
         {
             Player(0, "たろう", "2025/01/01");
             Player(2, "はなこ", "2025/01/02");
@@ -57,7 +57,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T2_AllSlotsFullShowsTheDataFullAlertInsteadOfNameEntry()
+        public void AllSlotsFullShowsTheDataFullAlertInsteadOfNameEntry()
         {
             for (int id = 0; id < SaveDataManager.MaxPlayerSize; id++) Player(id, "ぷれいやー" + id, "2025/01/01");
             StartAgreed();
@@ -70,7 +70,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T3_ContinuePreselectsTheLatestAndLoadsTheChosenPlayer()
+        public void ContinuePreselectsTheLatestAndLoadsTheChosenPlayer()
         {
             Player(0, "たろう", "2025/01/01");
             Player(1, "じろう", "2025/02/01");
@@ -93,7 +93,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T4_DeleteRemovesEveryTickedPlayerAfterYes()
+        public void DeleteRemovesEveryTickedPlayerAfterYes()
         {
             Player(0, "たろう", "2025/01/01");
             Player(1, "じろう", "2025/01/02");
@@ -122,7 +122,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T5_ExportWritesTheChosenPlayersJsonFile()
+        public void ExportWritesTheChosenPlayersJsonFile()
         {
             Player(0, "たろう", "2025/01/01");
             Player(1, "じろう", "2025/01/02");
@@ -144,7 +144,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T6_ImportMakesANewPlayerAndRefusesAFileThatIsNotJson()
+        public void ImportMakesANewPlayerAndRefusesAFileThatIsNotJson()
         {
             Player(0, "たろう", "2025/01/01");
             string bad = WriteFile("bad.json", "これはJSONではない");
@@ -168,7 +168,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T6_OverwritingAPlayerByTypingTheirNameKeepsThatName()
+        public void OverwritingAPlayerByTypingTheirNameKeepsThatName()
         {
             Player(0, "たろう", "2025/01/01");
             Player(1, "じろう", "2025/01/02");
@@ -186,7 +186,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T7_VolumeSliderSetsAndSavesTheVolumeAndTitleAppliesIt()
+        public void VolumeSliderSetsAndSavesTheVolumeAndTitleAppliesIt()
         {
             StartAgreed();
             Do("click SettingButton", "wait 1");
@@ -203,7 +203,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void T8_TrialTutorialLoadsCollectWithNoPlayerAndTheListReopensOnReturn()
+        public void TrialTutorialLoadsCollectWithNoPlayerAndTheListReopensOnReturn()
         {
             StartAgreed();
             Do("click SettingButton", "wait 1", "click TrialButton", "wait 1");
@@ -219,7 +219,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void O1_OpeningSkipLoadsTheTutorial()
+        public void OpeningSkipLoadsTheTutorial()
         {
             Start("Opening");
             Do("click SkipButton");
@@ -230,7 +230,7 @@ namespace ProgLink.Tests
         }
 
         [Fact]
-        public void E1_EndingNamesThePlayerAndGoesBackToTheTitle()
+        public void EndingNamesThePlayerAndGoesBackToTheTitle()
         {
             Player(3, "はなこ", "2025/01/01");
             ConfigManager.PlayerID = 3;
