@@ -15,7 +15,7 @@ namespace ProgLink.Tests
     /// <summary>The program form through the DummyParent test screen, as a player drags blocks in it.</summary>
     public class ProgramFormTests : GameTest
     {
-        private const string Main = "FunctionFrame_999FuncMain", Append = Main + "/KotonohaAddArea";
+        private const string Main = "FunctionFrame_999FuncMain";
         private const string If = "Kotonoha_000None#1", Loop = "Kotonoha_000None#2";
 
         public ProgramFormTests()

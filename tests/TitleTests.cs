@@ -19,7 +19,7 @@ namespace ProgLink.Tests
         public void TermsShowOnFirstStartAndAgreeingStoresTheirDate()
         {
             Start("Title");
-            Assert.Contains("プログリンク利用規約", Find("TextTOS").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Contains("プログリンク利用規約", Find("TextTOS").GetComponent<Text>().text);
 
             // New Game stays gated while the terms are not agreed to.
             Do("click DisagreeButton", "wait 1", "click NewGameButton");
@@ -190,7 +190,7 @@ namespace ProgLink.Tests
         {
             StartAgreed();
             Do("click SettingButton", "wait 1");
-            Assert.Equal("Version " + Application.version, Find("Version").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Version " + Application.version, Find("Version").GetComponent<Text>().text);
             Assert.Equal(1f, Find("SoundSlider").GetComponent<Slider>().value);
 
             Do("type SoundSlider 0.25");
@@ -287,7 +287,7 @@ namespace ProgLink.Tests
                 if (dialog == null) return;
                 timer.Dispose();
                 Controls(dialog).OfType<Forms.ComboBox>().First(c => c.GetType() == typeof(Forms.ComboBox) && c.DropDownStyle == Forms.ComboBoxStyle.DropDown).Text = path;
-                ((Forms.Button)dialog.AcceptButton).PerformClick();
+                dialog.AcceptButton.PerformClick();
             };
             timer.Start();
         }

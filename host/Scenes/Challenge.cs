@@ -383,10 +383,7 @@ namespace ProgLinkHost
         /// </summary>
         private static GameObject ObservePanel(GameObject canvas)
         {
-            GameObject g = Obj("CanvasObserve", canvas, null, false).Rect(0, 0, 1920, 1080);
-            Canvas sorted = g.AddComponent<Canvas>();
-            sorted.overrideSorting = true;
-            sorted.sortingOrder = 15;
+            GameObject g = Obj("CanvasObserve", canvas, null, false).Rect(0, 0, 1920, 1080).Sorted(15);
             g.AddComponent<Image>().color = new Color(0f, 0f, 0f, 0.8f);
             g.AddComponent<CanvasGroup>();
             var video = g.AddComponent<VideoPlayer>();
